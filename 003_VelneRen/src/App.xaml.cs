@@ -1,0 +1,7 @@
+using System.Windows;
+namespace VelneRen
+{
+    public partial class App : Application
+    {
+    }
+}
