@@ -79,13 +79,14 @@ namespace SoldeVio
 		
 		public main_form()
 		{
-			InitializeComponent();
-			
+			// Created first: laying out the form raises SizeChanged, which reads aw.
 			pf = new PrefForm();
 			aw = new AppWindow(this);
+			InitializeComponent();
+			
 			lc = null;
 		}
-		bool launch(string path)
+		internal bool launch(string path)
 		{
 			return launch(path,false);
 		}
@@ -244,6 +245,8 @@ namespace SoldeVio
 							Application.Exit();
 							break;
 						default:
+							// A script or app XML argument is handled after the settings load.
+							if (Launcher.is_ruby_file(cmd) || Launcher.is_xml_file(cmd)) break;
 							Console.Out.WriteLine("Unknown option {0}...",cmd);
 							Application.Exit();
 							break;
