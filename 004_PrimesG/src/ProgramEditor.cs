@@ -145,7 +145,7 @@ namespace PrimesG
             for (int i = 0; i < superrich.Count; i++)
             {
 
-                if (dockPanel1.ActiveContent == superrich[i])
+                if (superrich[i].Pane?.ActiveContent == superrich[i])
                 {
 
                     if (superrich[i].SaveFile(superrich[i].FileName) == true)
@@ -240,7 +240,7 @@ namespace PrimesG
 
                     for (int i = 0; i < superrich.Count; i++)
                     {
-                        if (dockPanel1.ActiveContent == superrich[i])
+                        if (superrich[i].Pane?.ActiveContent == superrich[i])
                         {
 
                             flag = true;
@@ -291,7 +291,7 @@ namespace PrimesG
 
             for (int i = 0; i < superrich.Count; i++)
             {
-                if (dockPanel1.ActiveContent == superrich[i])
+                if (superrich[i].Pane?.ActiveContent == superrich[i])
                 {
                     // A new tab has FileName "無題", not empty, so this check does not stop an
                     // untitled tab.
@@ -455,7 +455,7 @@ namespace PrimesG
 
             for (int i = 0; i < superrich.Count; i++)
             {
-                if (dockPanel1.ActiveContent == superrich[i])
+                if (superrich[i].Pane?.ActiveContent == superrich[i])
                 {
                     if (superrich[i].FileName == "")
                     {
@@ -522,7 +522,7 @@ namespace PrimesG
                 for (int i = 0; i < superrich.Count; i++)
                 {
 
-                    if (dockPanel1.ActiveContent == superrich[i])
+                    if (superrich[i].Pane?.ActiveContent == superrich[i])
                     {
 
                         WebClient wc = new WebClient();
@@ -625,7 +625,7 @@ namespace PrimesG
 
             for (int i = 0; i < superrich.Count; i++)
             {
-                if (dockPanel1.ActiveContent == superrich[i])
+                if (superrich[i].Pane?.ActiveContent == superrich[i])
                 {
 
                     if (superrich[i].NewSaveFile(superrich[i].FileName) == true)
@@ -644,7 +644,7 @@ namespace PrimesG
 
             for (int i = 0; i < superrich.Count; i++)
             {
-                if (dockPanel1.ActiveContent == superrich[i])
+                if (superrich[i].Pane?.ActiveContent == superrich[i])
                 {
 
                     search.ShowDialog();
@@ -808,7 +808,7 @@ namespace PrimesG
             dockPaneStripToolWindowGradient1.InactiveTabGradient = tabGradient7;
             dockPaneStripSkin1.ToolWindowGradient = dockPaneStripToolWindowGradient1;
             dockPanelSkin1.DockPaneStripSkin = dockPaneStripSkin1;
-            this.dockPanel1.Skin = dockPanelSkin1;
+            this.dockPanel1.Theme = new PlainTheme(dockPanelSkin1);
             this.dockPanel1.TabIndex = 5;
             // 
             // toolStripContainer1
