@@ -677,9 +677,8 @@ namespace GLSharp
                         // The binary Vector payload is located by rewinding up to 1024 bytes
                         // before the reader's stream position, because StreamReader reads ahead in
                         // 1024-byte blocks and BaseStream.Position is past the text already
-                        // consumed. A file shorter than 1024 bytes at this point gives a negative
-                        // seek position.
-                        long vectorPos = pos - 1024;
+                        // consumed. Near the start of the file the search starts at byte 0.
+                        long vectorPos = Math.Max(0, pos - 1024);
                         // Serch "Vector"
                         sr.BaseStream.Seek(vectorPos, SeekOrigin.Begin);
                         byte[] binData = new byte[1024];
@@ -1660,21 +1659,23 @@ namespace GLSharp
                 if (pol.vertexColor != null)
                 {
                     uint color = 0, r = 0, g = 0, b = 0, a = 0;
-                    r = (uint)(pol.vertexColor[0][0] * 255);
-                    g = (uint)(pol.vertexColor[0][1] * 255) << 8;
-                    b = (uint)(pol.vertexColor[0][2] * 255) << 16;
-                    a = (uint)(pol.vertexColor[0][3] * 255) << 24;
+                    int last = pol.vertexColor.Length - 1;
+                    r = (uint)(pol.vertexColor[last][0] * 255);
+                    g = (uint)(pol.vertexColor[last][1] * 255) << 8;
+                    b = (uint)(pol.vertexColor[last][2] * 255) << 16;
+                    a = (uint)(pol.vertexColor[last][3] * 255) << 24;
                     color = r + g + b + a;
                     sw.Write(" COL( " + color);
-                    // Only the first vertex colour is written; the loop computes the rest but
-                    // never writes them, so a COL list shorter than the face can come out.
-                    for (int j = 1; j < pol.vertexColor.Length; j++)
+                    // Colours are written in reversed order, like the vertices, undoing
+                    // ParsePrimitiveLine.
+                    for (int j = last - 1; j >= 0; j--)
                     {
                         r = (uint)(pol.vertexColor[j][0] * 255);
                         g = (uint)(pol.vertexColor[j][1] * 255) << 8;
                         b = (uint)(pol.vertexColor[j][2] * 255) << 16;
                         a = (uint)(pol.vertexColor[j][3] * 255) << 24;
                         color = r + g + b + a;
+                        sw.Write(" " + color);
                     }
                     sw.Write(")");
                 }
@@ -1775,19 +1776,18 @@ namespace GLSharp
             MeshModel c;
             if (cloneChildren)
             {
-                // The children are cloned one by one and assigned by index into c.Children, so the
-                // base clone made with cloneChildren=false must already hold a child list of the
-                // same length.
+                // The base clone made with cloneChildren=false has an empty child list, so the
+                // children are cloned one by one and added in order.
                 c = (MeshModel)base.Clone(false);
                 for (int i = 0; i < this.Children.Count; i++)
                 {
                     if (this.Children[i] is MeshModel)
                     {
-                        c.Children[i] = ((MeshModel)this.Children[i]).Clone(cloneChildren, cloneMesh);
+                        c.Children.Add(((MeshModel)this.Children[i]).Clone(cloneChildren, cloneMesh));
                     }
                     else
                     {
-                        c.Children[i] = this.Children[i].Clone(cloneChildren);
+                        c.Children.Add(this.Children[i].Clone(cloneChildren));
                     }
                 }
             }
