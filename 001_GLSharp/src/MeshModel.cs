@@ -1665,7 +1665,7 @@ namespace GLSharp
                     b = (uint)(pol.vertexColor[last][2] * 255) << 16;
                     a = (uint)(pol.vertexColor[last][3] * 255) << 24;
                     color = r + g + b + a;
-                    sw.Write(" COL( " + color);
+                    sw.Write(" COL(" + color);
                     // Colours are written in reversed order, like the vertices, undoing
                     // ParsePrimitiveLine.
                     for (int j = last - 1; j >= 0; j--)
