@@ -113,6 +113,13 @@ namespace WeifenLuo.WinFormsUI.Docking
                 return path;
             }
 
+            // A tab was added, removed or renamed.
+            protected override void OnRefreshChanges()
+            {
+                base.OnRefreshChanges();
+                Invalidate();
+            }
+
             protected override void OnMouseUp(MouseEventArgs e)
             {
                 base.OnMouseUp(e);
