@@ -1,5 +1,7 @@
+using System.Collections;
 using System.IO;
 using System.Linq;
+using System.Resources;
 using System.Xml.Serialization;
 using Xunit;
 
@@ -51,6 +53,15 @@ namespace VelneRen.Tests
             Assert.Equal("edited code", back.content[5]);
             Assert.Equal("edited explanation", back.ex[5]);
             Assert.Equal(file.listData, back.listData);
+        }
+
+        [Fact]
+        public void StartupWindowIsBuiltWhereAppXamlLooksForIt()
+        {
+            // App.xaml's StartupUri="Window1.xaml" is resolved from the root of these resources.
+            using (Stream stream = typeof(SystemFile).Assembly.GetManifestResourceStream("VelneRen.g.resources"))
+            using (var reader = new ResourceReader(stream))
+                Assert.Contains("window1.baml", reader.Cast<DictionaryEntry>().Select(e => (string)e.Key));
         }
     }
 }
