@@ -78,6 +78,7 @@ namespace PrimesG
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
             base.OnFormClosing(e);
+            programEditor.ObjectDaleteCheck();
             if (programEditor.SaveCheck())
             {
                 e.Cancel = true;

@@ -18,6 +18,7 @@ namespace PrimesG.Tests
         static readonly string stubs;
         readonly string temp = Path.Combine(Path.GetTempPath(), "primesg-tests-" + Guid.NewGuid().ToString("N"));
         readonly Form1 form;
+        System.Windows.Forms.Timer answering;
         ProgramEditor editor { get { return form.programEditor; } }
 
         // The cmd stand-in and Debian's ruby are found through PATH.
@@ -40,6 +41,7 @@ namespace PrimesG.Tests
 
         public void Dispose()
         {
+            if (answering != null) answering.Stop();
             editor.DeleteCmdProcess();
             foreach (SuperRich tab in editor.superrich) tab.Saved = true;
             form.Close();
@@ -63,10 +65,10 @@ namespace PrimesG.Tests
 
         // Closes the next modal dialog (a message box); with text, answers a file dialog with that
         // file name. Returns a flag that turns true once a dialog was met.
-        static Func<bool> AnswerDialog(string text = null)
+        Func<bool> AnswerDialog(string text = null)
         {
             bool met = false;
-            var timer = new System.Windows.Forms.Timer { Interval = 300 };
+            var timer = answering = new System.Windows.Forms.Timer { Interval = 300 };
             timer.Tick += delegate
             {
                 foreach (Form f in Application.OpenForms)
@@ -139,7 +141,7 @@ namespace PrimesG.Tests
         }
 
         [Fact]
-        public void SaveCheckAsksForUnsavedTabsAndClosedTabsAreDropped()
+        public void SaveCheckAsksForUnsavedTabsAndClosedTabsAreNotAskedOnExit()
         {
             Assert.False(editor.SaveCheck());
             editor.superrich[0].superRichTextBox1.Text = "x";
@@ -149,8 +151,13 @@ namespace PrimesG.Tests
 
             Call(editor, "タブの作成ToolStripMenuItem_Click");
             Assert.Equal(2, editor.superrich.Count);
+            editor.superrich[1].superRichTextBox1.Text = "y";
             editor.superrich[1].Close();
-            editor.ObjectDaleteCheck();
+            editor.superrich[0].Saved = true;
+            asked = AnswerDialog();
+            form.Close();
+            Assert.False(asked());
+            Assert.True(form.IsDisposed);
             Assert.Single(editor.superrich);
         }
 
