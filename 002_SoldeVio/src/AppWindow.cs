@@ -59,12 +59,25 @@ namespace SoldeVio
 			backup.restore();
 		}
 
+		// The user's close (the title bar's button, Alt+F4) comes as SC_CLOSE: it hides the window
+		// and clears view_app_window. Close() from code, as 終了 calls it, only hides it.
+		protected override void WndProc(ref Message m)
+		{
+			const int WM_SYSCOMMAND = 0x0112, SC_CLOSE = 0xF060;
+			if (m.Msg == WM_SYSCOMMAND && ((int)m.WParam & 0xFFF0) == SC_CLOSE)
+			{
+				owner.appWindowHide();
+				return;
+			}
+			base.WndProc(ref m);
+		}
+
 		protected override void OnFormClosing(FormClosingEventArgs e)
 		{
 			base.OnFormClosing(e);
 			if (e.CloseReason != CloseReason.UserClosing) return;
 			e.Cancel = true;
-			owner.appWindowHide();
+			Hide();
 		}
 	}
 }

@@ -159,14 +159,10 @@ namespace SoldeVio {
             this.setup_irb();
         }
         public Launcher(string path) {
-            this.rb_file_path = path;
+            this.rb_file_path = exec_full_path(path);
             this.force_minimum_flag = false;
             this.setup();
         }
-        /// <summary>
-        /// Unlike the single-argument constructor, this one resolves the path against the starting
-        /// directory before setup.
-        /// </summary>
         public Launcher(string path, bool force_minimum) {
             this.rb_file_path = exec_full_path(path);
             this.force_minimum_flag = force_minimum;

@@ -16,7 +16,16 @@ namespace SoldeVio
 			Program.args = args;
 			Application.EnableVisualStyles();
 			Application.SetCompatibleTextRenderingDefault(false);
-			Application.Run(new main_form());
+			var form = new main_form();
+			try
+			{
+				Application.Run(form);
+			}
+			catch (ObjectDisposedException) when (form.IsDisposed)
+			{
+				// Mono: the form closed itself while loading (a main script that ended with 0),
+				// and Run still tried to show it.
+			}
 		}
 	}
 }

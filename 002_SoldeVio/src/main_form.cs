@@ -133,8 +133,8 @@ namespace SoldeVio
 			{
 				Launcher.executing_process = null;
 			}
-			if (Launcher.executing_process != null)
-				exit_code = Launcher.executing_process.ExitCode;
+			// RunningProcessExited has already shown the code and released the process.
+			int.TryParse(this.exitCodeLabel.Text, out exit_code);
 			abort_btn.Enabled = false;
 			// A main script that exits with 0 closes the launcher. Any other code brings the
 			// window back so the user can see the exit code.
@@ -213,6 +213,8 @@ namespace SoldeVio
 			int i,argc;
 			string cmd,path,xml_path;
 			Setting backup;
+			// Settings load first: -e saves them, and a close during Load saves the history box.
+			load_setting();
 			argc = Program.args.Length;
 			if (argc>0)
 			{
@@ -231,15 +233,18 @@ namespace SoldeVio
 								{
 									Console.Out.WriteLine("this XML file{0} is already entried {0}...",xml_path);
 									Application.Exit();
+									return;
 								}
 								if (Setting.is_exist_app_xml_path(path))
 								{
 									Setting.entried_apps.Add(xml_path);
 									Setting.save();
 									Application.Exit();
+									return;
 								}
 								Console.Out.WriteLine("cannot Dorvalia application {0}...",xml_path);
 								Application.Exit();
+								return;
 							}
 							Console.Out.WriteLine("Usage: -e/--entry_app {{XML file({0}) dir}}", "dorvalia_app.xml");
 							Application.Exit();
@@ -260,7 +265,6 @@ namespace SoldeVio
 			}
 			drop_box.AllowDrop = true;
 			// Settings must load before load_bg, which reads bgfile_path from them.
-			load_setting();
 			load_bg();
 			// Startup order: a script argument, then an app XML argument, then the preload file,
 			// then the main script. If none applies, the app window is shown.

@@ -195,5 +195,67 @@ namespace SoldeVio.Tests
             // A setting still at its default keeps it (Mono would write it empty).
             Assert.Equal("cmd", Setting.console_command);
         }
+
+        [Fact]
+        public void LeavingByTheMenuKeepsTheAppWindowShown()
+        {
+            Start();
+            Assert.True(Setting.view_app_window);
+            Call(form, "終了XToolStripMenuItem_Click");
+
+            Setting.load();
+            Assert.True(Setting.view_app_window);
+        }
+
+        [Fact]
+        public void EntryOfARegisteredAppAddsNothingAndKeepsHistory()
+        {
+            string dir = Path.Combine(temp, "entried");
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Setting.xml_path(dir), "<mll_setting/>");
+            Setting.entried_apps.Add(Setting.xml_path(dir));
+            Setting.history.Add("kept.rb");
+            Setting.save();
+
+            Start("-e", dir);
+
+            Setting.load();
+            Assert.Single(Setting.entried_apps);
+            Assert.Equal(new[] { "kept.rb" }, new[] { Setting.history[0] });
+        }
+
+        [Fact]
+        public void MainScriptThatFailsLeavesTheLauncherOpenWithItsCode()
+        {
+            Setting.mainrb_path = Script("main", 2);
+            Setting.nothrow_file_path = Setting.mainrb_path;
+            Setting.save();
+
+            Start();
+
+            Assert.True(File.Exists(Setting.mainrb_path + ".out"));
+            Assert.False(form.IsDisposed);
+            Assert.Equal(FormWindowState.Normal, form.WindowState);
+            Assert.Equal("2", Get<Label>(form, "exitCodeLabel").Text);
+        }
+
+        [Fact]
+        public void ScriptGivenByARelativePathWithAFolderRuns()
+        {
+            Start();
+            // A folder in the start folder, as in `SoldeVio.exe scripts/hello.rb`.
+            string dir = "scripts-" + Guid.NewGuid().ToString("N");
+            Directory.CreateDirectory(dir);
+            try
+            {
+                File.WriteAllText(dir + "/hello.rb", "File.write('hello.out', 'hello')\n");
+                Assert.True(form.launch(dir + "/hello.rb"));
+                Assert.True(File.Exists(dir + "/hello.out"));
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
     }
 }
