@@ -142,23 +142,40 @@ namespace GLSharp
 			}
 		}
 
-		public void ScaleVertexes(float x, float y, float z)
+		// Applies f to every vertex: in Vertexes and in VertexArray, which is drawn in the
+		// VertexPointer and VertexBuffer modes.
+		void TransformVertexes(Action<float[]> f)
 		{
 			foreach (float[] v in Vertexes)
-				Vector.Scale(v, x, y, z);
-			TransformNormals(n => new float[] { n[0] / x, n[1] / y, n[2] / z });
+				f(v);
+			if (VertexArray != null)
+			{
+				float[,] data = VertexArray.Data;
+				for (int i = 0; i < data.GetLength(0); i++)
+				{
+					float[] v = { data[i, 0], data[i, 1], data[i, 2] };
+					f(v);
+					for (int j = 0; j < 3; j++)
+						data[i, j] = v[j];
+				}
+				VertexArray.Data = data;
+			}
 			AABB = null;
+		}
+
+		public void ScaleVertexes(float x, float y, float z)
+		{
+			TransformVertexes(v => Vector.Scale(v, x, y, z));
+			TransformNormals(n => new float[] { n[0] / x, n[1] / y, n[2] / z });
 		}
 
 		//頂点を行列で変換します(法線は回転部分で変換されます)。
 		public void TransformVertices(float[] matrix)
 		{
-			foreach (float[] v in Vertexes)
-				Matrix.TransformCoord(v, matrix);
+			TransformVertexes(v => Matrix.TransformCoord(v, matrix));
 			float[] rotation = (float[])matrix.Clone();
 			rotation[12] = rotation[13] = rotation[14] = 0f;
 			TransformNormals(n => Matrix.GetTransformedCoord(n, rotation));
-			AABB = null;
 		}
 
 		//マテリアル順に面を並べ替えます(同じマテリアルの中の順序は保たれます)。
@@ -214,6 +231,8 @@ namespace GLSharp
 			mesh.Vertexes = Vertexes.Select(v => (float[])v.Clone()).ToList();
 			mesh.Primitives = Primitives.Select(p => p.Clone()).ToList();
 			mesh.Materials = new List<Material>(Materials);
+			if (VertexArray != null)
+				mesh.VertexArray = new VertexArray { Data = (float[,])VertexArray.Data.Clone() };
 			if (AABB != null)
 				mesh.AABB = (AABB)AABB.Clone();
 			return mesh;

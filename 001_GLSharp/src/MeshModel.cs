@@ -224,6 +224,8 @@ namespace GLSharp
             texDict.buildMipMaps = options.TextureMipmap;
             texDict.useAnisotropicFilter = options.TexturerAnisotropicFilte;
             texDict.anisotropicFilterParram = options.AnisotropicFilterParam;
+            // End of the last binary Vector payload read; the next search starts there.
+            long vectorEnd = 0;
             while ((line = sr.ReadLine()) != null)
             {
                 line = line.Trim();
@@ -250,7 +252,7 @@ namespace GLSharp
                     // The object name is the text between the first pair of double quotes. A
                     // header line with no quote throws IndexOutOfRange.
                     line2 = line.Trim().Split('\"')[1];
-                    MeshModel m = ReadMQObjectFromFile(sr, line2, OpenTK.Graphics.OpenGL.ShadingModel.Smooth, mats, scale);
+                    MeshModel m = ReadMQObjectFromFile(sr, line2, OpenTK.Graphics.OpenGL.ShadingModel.Smooth, mats, scale, ref vectorEnd);
                     m.DisplayListEnabled = displayListEnabled;
 
                     // Objects with no depth line keep -1 and are attached directly to this root at
@@ -395,8 +397,7 @@ namespace GLSharp
             float emi = ParseMatValue(line, "emi(", ')');
             float power = ParseMatValue(line, "power(", ')');
             // The Metasequoia power value is multiplied by 1.28 before it is stored as shininess.
-            // For example, 100 becomes 128. The save path writes shininess back without dividing,
-            // so load-then-save does not give back the original value.
+            // For example, 100 becomes 128. The save path divides it back.
             power *= 1.28f;     // Metasequioa specular(0.0f to 1.0f) -> OpenGL specular(0.0f to 128.0f)
 
             // This test uses "> 0" and not ">= 0", since "tex(" can never be at index 0: the line
@@ -477,7 +478,7 @@ namespace GLSharp
         /// Mqoファイルを読み込むときにオブジェクトリーダをパースするメソッド
         /// </summary>
         private static MeshModel ReadMQObjectFromFile(StreamReader sr, string objName,
-            ShadingModel shadingModel, Material[] material, float scale)
+            ShadingModel shadingModel, Material[] material, float scale, ref long vectorEnd)
         {
             MeshModel m = new MeshModel();
             m.mesh = new Mesh();
@@ -677,8 +678,10 @@ namespace GLSharp
                         // The binary Vector payload is located by rewinding up to 1024 bytes
                         // before the reader's stream position, because StreamReader reads ahead in
                         // 1024-byte blocks and BaseStream.Position is past the text already
-                        // consumed. Near the start of the file the search starts at byte 0.
-                        long vectorPos = Math.Max(0, pos - 1024);
+                        // consumed. It starts no earlier than the end of the payload already read
+                        // (byte 0 at first), so an earlier chunk's identical header line is not
+                        // found again.
+                        long vectorPos = Math.Max(vectorEnd, pos - 1024);
                         // Serch "Vector"
                         sr.BaseStream.Seek(vectorPos, SeekOrigin.Begin);
                         byte[] binData = new byte[1024];
@@ -733,7 +736,8 @@ namespace GLSharp
                         // The stream is placed right after the payload and the reader's buffer is
                         // discarded, so the next ReadLine resumes in text after the binary block
                         // instead of returning stale buffered characters.
-                        sr.BaseStream.Seek(vectorPos + read, SeekOrigin.Begin);
+                        vectorEnd = vectorPos + read;
+                        sr.BaseStream.Seek(vectorEnd, SeekOrigin.Begin);
                         sr.DiscardBufferedData();
                         if (read < bytes)
                             throw new FileLoadException(objName + " : Can not read Vector chunk.");
@@ -949,6 +953,17 @@ namespace GLSharp
         }
 
         /// <inheritdoc />
+        public override void GenList(IRenderingParams renderingParams, ListMode listMode)
+        {
+            // Textures go to GL first: inside a list their upload would only be recorded.
+            if (this.mesh != null)
+                foreach (Material material in this.mesh.Materials)
+                    if (material.texture != null)
+                        material.texture.Bind();
+            base.GenList(renderingParams, listMode);
+        }
+
+        /// <inheritdoc />
         public override void CallList()
         {
             if (this.mesh != null)
@@ -994,7 +1009,8 @@ namespace GLSharp
         public void ScaleVertexesWithChildren(float scale_x, float scale_y, float scale_z)
         {
             // local
-            mesh.ScaleVertexes(scale_x, scale_y, scale_z);
+            if (mesh != null)
+                mesh.ScaleVertexes(scale_x, scale_y, scale_z);
 
             // child
             MeshModel child;
@@ -1453,13 +1469,14 @@ namespace GLSharp
                     else if (depthNext < depth)
                     {
                         // The extra pop removes this object's own matrix, along with one for each
-                        // level it climbs.
+                        // level it climbs; the parent index stack drops one entry per level.
                         int num = depth - depthNext + 1;
                         for (int j = 0; j < num; j++)
                         {
                             matrixStac.Pop();
-                            currentLocalID = parentIndexStac.Pop();
+                            if (j > 0) parentIndexStac.Pop();
                         }
+                        currentLocalID = parentIndexStac.Peek();
                     }
                 }
             }
@@ -1486,11 +1503,11 @@ namespace GLSharp
         static private void WriteMaterial(StreamWriter sw, Material mat, string materialName, string
             saveFilePath, bool genTexImageFile, Dictionary<Texture2D, string> texturePath)
         {
-            sw.Write("\t{0} col({1} {2} {3} {4}) dif({5}) amb({6}) emi({7}) spc({8}) power({9})",
+            sw.Write("\t{0}{10} col({1} {2} {3} {4}) dif({5}) amb({6}) emi({7}) spc({8}) power({9})",
                 "\"" + materialName + "\"",
                 mat.Color[0], mat.Color[1], mat.Color[2], mat.Color[3],
                 mat.DiffuseRatio, mat.AmbientRatio, mat.EmissionRatio, mat.SpecularRatio,
-                mat.shininess
+                mat.shininess / 1.28f, mat.vertexColor ? " vcol(1)" : ""
                 );
             if (mat.texture != null)
             {

@@ -1112,11 +1112,9 @@ namespace GLSharp
 			double[] gridsMoveDist = new double[0x03];
 			for (int i = 0; i < 3; i++)
 			{
-				// Rounds to the nearest grid index by adding 0.5 and truncating toward zero, so
-				// negative coordinates round differently: -0.4/1 gives (int)0.1 = 0, but -0.6/1
-				// gives (int)-0.1 = 0 as well, making cell 0 span about -1.5 to 0.5.
-				int from = (int)(fromPos[i] / offset[i] + 0.5);
-				int dest = (int)(destPos[i] / offset[i] + 0.5);
+				// Rounds to the nearest grid index, negative coordinates included.
+				int from = (int)Math.Floor(fromPos[i] / offset[i] + 0.5);
+				int dest = (int)Math.Floor(destPos[i] / offset[i] + 0.5);
 
 				if (from != dest)
 				{

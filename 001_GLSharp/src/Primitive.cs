@@ -17,6 +17,8 @@ namespace GLSharp
 		{
 			Primitive p = (Primitive)MemberwiseClone();
 			p.vertexIndex = (int[])vertexIndex.Clone();
+			if (vertexNormals != null)
+				p.vertexNormals = (float[][])vertexNormals.Clone();
 			return p;
 		}
 	}

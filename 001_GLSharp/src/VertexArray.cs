@@ -13,6 +13,7 @@ namespace GLSharp
 		float[,] data;
 		GCHandle pinned;
 		int buffer;
+		bool uploaded;
 
 		public float[,] Data
 		{
@@ -24,7 +25,7 @@ namespace GLSharp
 					pinned.Free();
 				data = value;
 				pinned = GCHandle.Alloc(data, GCHandleType.Pinned);
-				buffer = 0;
+				uploaded = false;
 			}
 		}
 
@@ -43,17 +44,17 @@ namespace GLSharp
 			GL.VertexPointer(3, VertexPointerType.Float, 0, pinned.AddrOfPinnedObject());
 		}
 
-		//頂点バッファを(初回に作成して)バインドし、ポインタを設定します。
+		//頂点バッファを(初回に作成して)バインドし、Dataが変わっていれば送り直して、ポインタを設定します。
 		public void SetBuffer()
 		{
 			if (buffer == 0)
-			{
 				GL.GenBuffers(1, out buffer);
-				GL.BindBuffer(BufferTarget.ArrayBuffer, buffer);
+			GL.BindBuffer(BufferTarget.ArrayBuffer, buffer);
+			if (!uploaded)
+			{
 				GL.BufferData(BufferTarget.ArrayBuffer, (IntPtr)(data.Length * sizeof(float)), pinned.AddrOfPinnedObject(), BufferUsageHint.StaticDraw);
+				uploaded = true;
 			}
-			else
-				GL.BindBuffer(BufferTarget.ArrayBuffer, buffer);
 			GL.VertexPointer(3, VertexPointerType.Float, 0, IntPtr.Zero);
 		}
 	}

@@ -120,6 +120,9 @@ namespace GLSharp.Tests
             var copied = (MeshModel)root.Clone(true, true);
             Assert.NotSame(root.mesh, copied.mesh);
             Assert.Equal(root.mesh.Vertexes[2], copied.mesh.Vertexes[2]);
+            copied.mesh.TransformVertices(Matrix.GetRotation(90, 0, 1, 0));
+            Assert.Equal(new[] { 0f, 0f, 1f }, root.mesh.Primitives[0].vertexNormals[0]);
+            Assert.Equal(new[] { 0f, 0f, 1f }, root.mesh.Primitives[0].normal);
         }
 
         [Fact]
@@ -181,6 +184,13 @@ namespace GLSharp.Tests
                 Assert.Equal(85, x, 1);
                 Assert.Equal(75, y, 1);
                 Assert.Equal(MatrixMode.Modelview, glp.CurrentMatrixMode);
+
+                // From 0 to -1.2 crosses into the cell around -1.
+                MeshModel other = Square("n");
+                x = 44;
+                y = 50;
+                Assert.True(other.TranslateOnGridOnWindow(1, 1, 1, true, matrixes, 50, 50, 0.5, ref x, ref y, ref z, null));
+                Assert.Equal(-1f, other.Position.PositionWorld[0], 3);
             });
         }
     }

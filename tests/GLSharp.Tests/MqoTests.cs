@@ -4,6 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
+using System.Threading.Tasks;
 using OpenTK.Graphics.OpenGL;
 using Xunit;
 
@@ -35,15 +36,15 @@ namespace GLSharp.Tests
             MeshModel.IgnoreMQOTextureFileLoadException = false;
         }
 
-        // Writes an .mqo file; the binary object holds its three vertexes in a Vector chunk.
-        string Write(string name, string body, bool withBinaryObject = false)
+        // Writes an .mqo file; each binary object holds its three vertexes in a Vector chunk.
+        string Write(string name, string body, int binaryObjects = 0)
         {
             string path = Path.Combine(dir, name);
             using (var stream = File.Create(path))
             {
                 byte[] text = Encoding.UTF8.GetBytes(Header + body);
                 stream.Write(text, 0, text.Length);
-                if (withBinaryObject)
+                for (int n = 0; n < binaryObjects; n++)
                 {
                     byte[] head = Encoding.UTF8.GetBytes("Object \"bin\" {\n\tdepth 0\n\tBVertex 3 {\n\t\tVector 3 [36]\n");
                     stream.Write(head, 0, head.Length);
@@ -66,10 +67,15 @@ namespace GLSharp.Tests
         [Fact]
         public void LoadsMaterialsNestedObjectsFacesMirrorAndBinaryVertexes()
         {
-            MeshModel root = Load(Write("a.mqo", Materials + Parent + Child, true), 2f);
+            // Two binary chunks of the same count close together: each is read once.
+            string path = Write("a.mqo", Materials + Parent + Child, 2);
+            Task<MeshModel> loading = Task.Run(() => Load(path, 2f));
+            Assert.True(loading.Wait(TimeSpan.FromSeconds(30)));
+            MeshModel root = loading.Result;
 
             Assert.True(root.Carrier);
-            Assert.Equal(new[] { "parent", "bin" }, new[] { root.Children[0].Name, root.Children[1].Name });
+            Assert.Equal(new[] { "parent", "bin", "bin" }, new[] { root.Children[0].Name, root.Children[1].Name, root.Children[2].Name });
+            Assert.Equal(3, root.Children.Count);
             var parent = (MeshModel)root.Children[0];
             var child = (MeshModel)parent.Children[0];
             var bin = (MeshModel)root.Children[1];
@@ -95,6 +101,8 @@ namespace GLSharp.Tests
 
             Assert.Equal(3, bin.mesh.Vertexes.Count);
             Assert.Equal(new[] { 0f, 2f, 10f }, bin.mesh.Vertexes[2]);
+            root.ScaleVertexesWithChildren(1, 1, 2);
+            Assert.Equal(new[] { 0f, 2f, 20f }, bin.mesh.Vertexes[2]);
 
             MeshModel resource = new MeshModel(typeof(MqoTests).Assembly, "cube.mqo", "cube", 1f, true, options);
             Assert.Equal(8, ((MeshModel)resource.Children[0]).mesh.Vertexes.Count);
@@ -120,7 +128,11 @@ namespace GLSharp.Tests
         [Fact]
         public void SavedFileLoadsBackWithTheSameObjectsAndFaces()
         {
-            MeshModel root = Load(Write("a.mqo", Materials + Parent + Child));
+            // Several subtrees: A(A1), B(B1), C(C1), D.
+            string trees = "";
+            foreach (string name in new[] { "A", "B", "C" })
+                trees += Parent.Replace("parent", name) + Child.Replace("child", name + "1");
+            MeshModel root = Load(Write("a.mqo", Materials + trees + Parent.Replace("parent", "D")));
             string saved = Path.Combine(dir, "saved.mqo");
             root.SaveAsMQOFile(saved, 1f, true);
             Assert.True(File.Exists(Path.Combine(dir, "saved_tex0.png")));
@@ -139,9 +151,13 @@ namespace GLSharp.Tests
                 {
                     Assert.Equal(a.Primitives[j].vertexIndex, b.Primitives[j].vertexIndex);
                     Assert.Equal(a.Primitives[j].vertexColor, b.Primitives[j].vertexColor);
-                    Assert.Equal(a.Materials[a.Primitives[j].material].Name, b.Materials[b.Primitives[j].material].Name);
+                    Material ma = a.Materials[a.Primitives[j].material], mb = b.Materials[b.Primitives[j].material];
+                    Assert.Equal(ma.Name, mb.Name);
+                    Assert.Equal(ma.shininess, mb.shininess, 4);
+                    Assert.Equal(ma.vertexColor, mb.vertexColor);
                 }
             }
+            Assert.Equal(8, after.Count);
             Assert.NotNull(((MeshModel)after[1]).mesh.Materials[0].texture);
             Assert.Throws<ArgumentException>(() => root.SaveAsMQOFile("relative.mqo", 1f, false));
         }
@@ -223,12 +239,38 @@ namespace GLSharp.Tests
                 Assert.Equal(new[] { 255, 0, 0 }, Pixel(40, 40));
                 Assert.Equal(black, Pixel(50, 50));
 
+                // Scaling reaches the buffer and the client array that are drawn.
+                right.mesh.ScaleVertexes(0.5f, 0.5f, 1);
+                left.mesh.ScaleVertexes(0.5f, 0.5f, 1);
+                root.ReGenListWithChildren(null);
+                GL.Clear(ClearBufferMask.ColorBufferBit | ClearBufferMask.DepthBufferBit);
+                root.DrawScene(null);
+                Assert.Equal(new[] { black, new[] { 255, 0, 0 } }, new[] { Pixel(62, 62), Pixel(57, 57) });
+                Assert.Equal(new[] { black, new[] { 255, 0, 0 } }, new[] { Pixel(42, 42), Pixel(37, 37) });
+
                 uint list = (uint)typeof(DisplayList).GetField("id", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(left.DisplayList);
                 Assert.True(GL.IsList(list));
                 root.Dispose();
                 Assert.False(GL.IsList(list));
                 Assert.True(left.IsDisposed);
                 Assert.Empty(root.Children);
+
+                // A green texture whose first drawing is a selection pass.
+                string green = Path.Combine(dir, "green.png");
+                using (var image = new Bitmap(2, 2))
+                {
+                    using (Graphics g = Graphics.FromImage(image))
+                        g.Clear(Color.Lime);
+                    image.Save(green);
+                }
+                MeshModel textured = ModelTreeTests.Square("textured");
+                textured.Lighting = false;
+                textured.DisplayListEnabled = true;
+                textured.mesh.Materials[0] = new Material("green", 1, 1, 1, 1, 1, 1, 0, 0, 5, new Texture2D(green));
+                textured.DrawSceneForSelectionMode(null, 0);
+                GL.Clear(ClearBufferMask.ColorBufferBit | ClearBufferMask.DepthBufferBit);
+                textured.DrawScene(null);
+                Assert.Equal(new[] { 0, 255, 0 }, Pixel(52, 52));
             });
         }
     }
