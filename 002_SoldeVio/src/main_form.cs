@@ -248,13 +248,13 @@ namespace SoldeVio
 							}
 							Console.Out.WriteLine("Usage: -e/--entry_app {{XML file({0}) dir}}", "dorvalia_app.xml");
 							Application.Exit();
-							break;
+							return;
 						default:
 							// A script or app XML argument is handled after the settings load.
 							if (Launcher.is_ruby_file(cmd) || Launcher.is_xml_file(cmd)) break;
 							Console.Out.WriteLine("Unknown option {0}...",cmd);
 							Application.Exit();
-							break;
+							return;
 					}
 				}
 			}

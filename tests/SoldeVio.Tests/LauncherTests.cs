@@ -240,6 +240,18 @@ namespace SoldeVio.Tests
         }
 
         [Fact]
+        public void UnknownOptionExitsWithoutRunningTheMainScript()
+        {
+            Setting.mainrb_path = Script("bogus", 0);
+            Setting.nothrow_file_path = Setting.mainrb_path;
+            Setting.save();
+
+            Start("--bogus");
+
+            Assert.False(File.Exists(Setting.mainrb_path + ".out"));
+        }
+
+        [Fact]
         public void ScriptGivenByARelativePathWithAFolderRuns()
         {
             Start();
