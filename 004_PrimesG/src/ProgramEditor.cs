@@ -596,14 +596,12 @@ namespace PrimesG
             {
                 rails_ps.StartInfo.FileName = "cdlink";
 
-                rails_ps.StartInfo.Arguments = Form1._form1Instance.setting.railsProjectPass;
+                rails_ps.StartInfo.Arguments = "\"" + Form1._form1Instance.setting.railsProjectPass + "\"";
             }
             else
             {
                 rails_ps.StartInfo.FileName = "cd.bat";
-                // The project path and the ruby path are passed as two space-separated arguments,
-                // so a path containing a space splits into more arguments.
-                rails_ps.StartInfo.Arguments = Form1._form1Instance.setting.railsProjectPass + " " + Form1._form1Instance.systemfile.DorvaliaPass + "\\bin\\ruby.exe";
+                rails_ps.StartInfo.Arguments = "\"" + Form1._form1Instance.setting.railsProjectPass + "\" \"" + Form1._form1Instance.systemfile.DorvaliaPass + "\\bin\\ruby.exe\"";
             }
 
 
