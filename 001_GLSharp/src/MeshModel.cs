@@ -197,7 +197,7 @@ namespace GLSharp
                 Stream stream = assembly.GetManifestResourceStream(reName);
                 if (stream == null)
                     throw new ArgumentException("指定したファイルが見つかりません。", "mqoFilePath");
-                sr = new StreamReader(assembly.GetManifestResourceStream(reName), Encoding.Default);
+                sr = new StreamReader(stream, Encoding.Default);
             }
             else
             {
@@ -209,140 +209,144 @@ namespace GLSharp
                 System.Environment.CurrentDirectory = directory;
             }
 
-            // Read over header
-            line = sr.ReadLine();
-            if (line != "Metasequoia Document")
+            try
             {
-                sr.Close();
-                throw new Exception("This file is not mqo file.");
-            }
-
-            // Read all data
-            TextureDictionaly texDict = new TextureDictionaly();
-            // options is used without a null check, so callers must always pass a parameter
-            // object.
-            texDict.buildMipMaps = options.TextureMipmap;
-            texDict.useAnisotropicFilter = options.TexturerAnisotropicFilte;
-            texDict.anisotropicFilterParram = options.AnisotropicFilterParam;
-            // End of the last binary Vector payload read; the next search starts there.
-            long vectorEnd = 0;
-            while ((line = sr.ReadLine()) != null)
-            {
-                line = line.Trim();
-                values = line.Split(' ');
-                if (values[0] == MQOChunkMaterial)
+                // Read over header
+                line = sr.ReadLine();
+                if (line != "Metasequoia Document")
                 {
-                    int matCount = Convert.ToInt32(line.Split(' ')[1]);
-                    // One extra slot holds a white default material. Faces with no M() entry get
-                    // the last index, which points to that slot.
-                    mats = new Material[matCount + 1];
-                    for (int i = 0; i < matCount; i++)
-                    {
-                        line = sr.ReadLine();
-                        mats[i] = ParseMaterial(line, texDict, assembly);
-                    }
-                    mats[matCount] = Material.GetWhiteDefaultMaterial();
-                    sr.ReadLine();  // Read over '}'
+                    sr.Close();
+                    throw new Exception("This file is not mqo file.");
                 }
 
-                else if (values[0] == MQOChunkObject)
+                // Read all data
+                TextureDictionaly texDict = new TextureDictionaly();
+                // options is used without a null check, so callers must always pass a parameter
+                // object.
+                texDict.buildMipMaps = options.TextureMipmap;
+                texDict.useAnisotropicFilter = options.TexturerAnisotropicFilte;
+                texDict.anisotropicFilterParram = options.AnisotropicFilterParam;
+                // End of the last binary Vector payload read; the next search starts there.
+                long vectorEnd = 0;
+                while ((line = sr.ReadLine()) != null)
                 {
-                    if (mats == null)
-                        mats = new Material[] { Material.GetWhiteDefaultMaterial() };
-                    // The object name is the text between the first pair of double quotes. A
-                    // header line with no quote throws IndexOutOfRange.
-                    line2 = line.Trim().Split('\"')[1];
-                    MeshModel m = ReadMQObjectFromFile(sr, line2, OpenTK.Graphics.OpenGL.ShadingModel.Smooth, mats, scale, ref vectorEnd);
-                    m.DisplayListEnabled = displayListEnabled;
-
-                    // Objects with no depth line keep -1 and are attached directly to this root at
-                    // depth 0. A depth line stores depth + 1, so depth 0 in the file becomes 1
-                    // here, one below the root.
-                    if (m.depth == -1)
+                    line = line.Trim();
+                    values = line.Split(' ');
+                    if (values[0] == MQOChunkMaterial)
                     {
-                        m.depth = 0;
-                        this.Children.Add(m);
-                    }
-                    else if (m.depth == cur.depth)
-                    {
-                        cur.Parent.Children.Add(m);
-                        cur = m;
-                    }
-                    else if (m.depth == (cur.depth + 1))
-                    {
-                        cur.Children.Add(m);
-                        cur = m;
-                    }
-                    else if (m.depth < cur.depth)
-                    {
-                        // Climbing cur.depth - m.depth parents from the previous object reaches
-                        // the sibling level. For example, from depth 3 back to depth 1 it climbs
-                        // two parents and then adds to that node's parent.
-                        int num = cur.depth - m.depth;
-                        for (int i = 0; i < num; i++)
-                            cur = (MeshModel)cur.Parent;
-                        cur.Parent.Children.Add(m);
-                        cur = m;
+                        int matCount = Convert.ToInt32(line.Split(' ')[1]);
+                        // One extra slot holds a white default material. Faces with no M() entry get
+                        // the last index, which points to that slot.
+                        mats = new Material[matCount + 1];
+                        for (int i = 0; i < matCount; i++)
+                        {
+                            line = sr.ReadLine();
+                            mats[i] = ParseMaterial(line, texDict, assembly);
+                        }
+                        mats[matCount] = Material.GetWhiteDefaultMaterial();
+                        sr.ReadLine();  // Read over '}'
                     }
 
-                    // Normals are generated before scaling and transforming the vertices, so they
-                    // are computed from the file coordinates.
-                    m.mesh.GenNormals();
-                    if (scale != 1.0f)
+                    else if (values[0] == MQOChunkObject)
                     {
-                        // 大きさを調整
-                        m.mesh.ScaleVertexes(scale, scale, scale);
-                        m.Position.PositionWorld = Vector.GetScaled(m.Position.PositionWorld, scale);
-                        m.Position.PositionLocal = Vector.GetScaled(m.Position.PositionLocal, scale);
+                        if (mats == null)
+                            mats = new Material[] { Material.GetWhiteDefaultMaterial() };
+                        // The object name is the text between the first pair of double quotes. A
+                        // header line with no quote throws IndexOutOfRange.
+                        line2 = line.Trim().Split('\"')[1];
+                        MeshModel m = ReadMQObjectFromFile(sr, line2, OpenTK.Graphics.OpenGL.ShadingModel.Smooth, mats, scale, ref vectorEnd);
+                        m.DisplayListEnabled = displayListEnabled;
+
+                        // Objects with no depth line keep -1 and are attached directly to this root at
+                        // depth 0. A depth line stores depth + 1, so depth 0 in the file becomes 1
+                        // here, one below the root.
+                        if (m.depth == -1)
+                        {
+                            m.depth = 0;
+                            this.Children.Add(m);
+                        }
+                        else if (m.depth == cur.depth)
+                        {
+                            cur.Parent.Children.Add(m);
+                            cur = m;
+                        }
+                        else if (m.depth == (cur.depth + 1))
+                        {
+                            cur.Children.Add(m);
+                            cur = m;
+                        }
+                        else if (m.depth < cur.depth)
+                        {
+                            // Climbing cur.depth - m.depth parents from the previous object reaches
+                            // the sibling level. For example, from depth 3 back to depth 1 it climbs
+                            // two parents and then adds to that node's parent.
+                            int num = cur.depth - m.depth;
+                            for (int i = 0; i < num; i++)
+                                cur = (MeshModel)cur.Parent;
+                            cur.Parent.Children.Add(m);
+                            cur = m;
+                        }
+
+                        // Normals are generated before scaling and transforming the vertices, so they
+                        // are computed from the file coordinates.
+                        m.mesh.GenNormals();
+                        if (scale != 1.0f)
+                        {
+                            // 大きさを調整
+                            m.mesh.ScaleVertexes(scale, scale, scale);
+                            m.Position.PositionWorld = Vector.GetScaled(m.Position.PositionWorld, scale);
+                            m.Position.PositionLocal = Vector.GetScaled(m.Position.PositionLocal, scale);
+                        }
+                        // The scaled world origin is kept before the parent scale is applied, so the
+                        // difference below is the shift caused by the parent's scale.
+                        float[] befpos = m.Position.PositionWorld;
+
+                        // 子要素の原点座標の大きさを調整
+                        m.Position.Scale = Vector.GetScaled(m.Position.Scale, m.Parent.Position.Scale);
+                        m.Position.PositionWorld = Vector.GetScaled(m.Position.PositionWorld, m.Parent.Position.Scale);
+
+                        // =================
+                        // 親と位置を合わせる
+                        // =================
+
+                        // 原点座標の位置を調整
+                        float[] translate_temp = Vector.GetSubed(befpos, m.Position.PositionWorld);
+
+                        // ローカル回転行列に反映
+                        float[] matRot = m.Position.RotationMatrixLocal;
+                        // Vertices are baked into the parent's frame in this order: parent-scale
+                        // offset, then local translation, then the parent's local rotation. Changing
+                        // the order moves children relative to their parents.
+                        Matrix.Translate(matRot, translate_temp);
+
+                        // ローカル座標を反映
+                        Matrix.Translate(matRot, m.Position.PositionLocal);
+                        Matrix.Multiply(matRot, m.Parent.Position.RotationMatrixLocal);
+                        m.Position.RotationMatrixLocal = matRot;
+                        // The vertices themselves are transformed here, so FinalizeLoading can later
+                        // reset every position to identity without moving the geometry.
+                        m.mesh.TransformVertices(matRot);
+
+                        // Sort Primitives
+                        m.mesh.SortPrimitives();
+
+                        // Measure AABB
+                        m.mesh.MeasureAABB();
                     }
-                    // The scaled world origin is kept before the parent scale is applied, so the
-                    // difference below is the shift caused by the parent's scale.
-                    float[] befpos = m.Position.PositionWorld;
-
-                    // 子要素の原点座標の大きさを調整
-                    m.Position.Scale = Vector.GetScaled(m.Position.Scale, m.Parent.Position.Scale);
-                    m.Position.PositionWorld = Vector.GetScaled(m.Position.PositionWorld, m.Parent.Position.Scale);
-
-                    // =================
-                    // 親と位置を合わせる
-                    // =================
-
-                    // 原点座標の位置を調整
-                    float[] translate_temp = Vector.GetSubed(befpos, m.Position.PositionWorld);
-
-                    // ローカル回転行列に反映
-                    float[] matRot = m.Position.RotationMatrixLocal;
-                    // Vertices are baked into the parent's frame in this order: parent-scale
-                    // offset, then local translation, then the parent's local rotation. Changing
-                    // the order moves children relative to their parents.
-                    Matrix.Translate(matRot, translate_temp);
-
-                    // ローカル座標を反映
-                    Matrix.Translate(matRot, m.Position.PositionLocal);
-                    Matrix.Multiply(matRot, m.Parent.Position.RotationMatrixLocal);
-                    m.Position.RotationMatrixLocal = matRot;
-                    // The vertices themselves are transformed here, so FinalizeLoading can later
-                    // reset every position to identity without moving the geometry.
-                    m.mesh.TransformVertices(matRot);
-
-                    // Sort Primitives
-                    m.mesh.SortPrimitives();
-
-                    // Measure AABB
-                    m.mesh.MeasureAABB();
                 }
             }
-            
-            // とじる
-            sr.Close();
-            // The reader was already closed on the line above, so this second Close is redundant.
-            if (sr != null)
+            finally
+            {
+                // とじる
                 sr.Close();
-            // The loader changes the process-wide current directory to the model's folder so
-            // relative texture paths resolve. It is only restored here, which means an exception
-            // during parsing leaves it changed.
-            if (assembly == null)
-                System.Environment.CurrentDirectory = currentDir;
+                // The reader was already closed on the line above, so this second Close is redundant.
+                if (sr != null)
+                    sr.Close();
+                // The loader changes the process-wide current directory to the model's folder so
+                // relative texture paths resolve. It is restored here, also when parsing throws.
+                if (assembly == null)
+                    System.Environment.CurrentDirectory = currentDir;
+            }
             FinalizeLoading();
         }
 
@@ -1519,8 +1523,8 @@ namespace GLSharp
                     // saved as a PNG at that path, overwriting any file already there.
                     texPath = texturePath[mat.texture];
                     sw.Write(" tex(\"{0}\")\r\n", texPath);
-                    Bitmap image = mat.texture.ToBitmap(OpenTK.Graphics.OpenGL.PixelFormat.Bgra, 4, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
-                    image.Save(texPath, System.Drawing.Imaging.ImageFormat.Png);
+                    using (Bitmap image = mat.texture.ToBitmap(OpenTK.Graphics.OpenGL.PixelFormat.Bgra, 4, System.Drawing.Imaging.PixelFormat.Format32bppArgb))
+                        image.Save(texPath, System.Drawing.Imaging.ImageFormat.Png);
                 }
                 else // Use texture file path in original mqo
                 {
@@ -1656,6 +1660,12 @@ namespace GLSharp
                         sw.Write("\t\t{0} V({1} {2} {3} {4}) M({5})", pol.vertexIndex.Length,
                             pol.vertexIndex[3], pol.vertexIndex[2], pol.vertexIndex[1], pol.vertexIndex[0],
                             matConv[pol.material]);
+                        break;
+                    default:
+                        int[] reversed = (int[])pol.vertexIndex.Clone();
+                        Array.Reverse(reversed);
+                        sw.Write("\t\t{0} V({1}) M({2})", pol.vertexIndex.Length,
+                            string.Join(" ", reversed), matConv[pol.material]);
                         break;
                 }
 

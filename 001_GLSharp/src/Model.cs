@@ -125,9 +125,8 @@ namespace GLSharp
 				if (depthIndexes == null)
 					throw new ArgumentNullException("indexes");
 
-				// Only the first index is checked before it is used, so an empty array throws
-				// IndexOutOfRangeException.
-				if (depthIndexes[0] >= Count || depthIndexes[0] < 0)
+				// An empty array names no child.
+				if (depthIndexes.Length == 0 || depthIndexes[0] >= Count || depthIndexes[0] < 0)
 					return null;
 
 				Model child = this[depthIndexes[0]];
@@ -208,9 +207,8 @@ namespace GLSharp
 		//このモデルの名前を取得または設定します。
 		public virtual string Name
 		{
-			// Returns a new string copy of the stored name. If the name was set to null,
-			// ToCharArray throws here.
-			get { return new string(name.ToCharArray()); }
+			// Returns a new string copy of the stored name, or null if the name was set to null.
+			get { return name == null ? null : new string(name.ToCharArray()); }
 			set { name = value; }
 		}
 
@@ -752,7 +750,7 @@ namespace GLSharp
 		//この子モデルと、その子モデルの名前がヌル参照か空文字列だった場合はヌル参照が返ってきます。
 		public Model FindParent(string childName)
 		{
-			if (name == null)
+			if (childName == null)
 				throw new ArgumentNullException("childName", "引数がnullです。");
 
 			Model parent = null;
@@ -782,7 +780,7 @@ namespace GLSharp
 		//この子モデルと、その子モデルの名前がヌル参照か空文字列だった場合はヌル参照が返ってきます。
 		public Model FindParent(Model child)
 		{
-			if (name == "" || name == null)
+			if (child == null)
 				throw new ArgumentNullException("child", "引数がnullです。");
 
 			Model parent = null;
@@ -833,10 +831,14 @@ namespace GLSharp
 			if (child == destination)
 				throw new ArgumentException(" 引数 \"targetName\" と \"destination\" で指定されたオブジェクトが同一です。");
 
-			// Removes the child from its current parent and adds it to the destination's list
-			// directly, so the Parent setter's loop and depth checks are not run.
+			if (child.FindParent(destination) != null)
+				throw new ArgumentException("移動先のモデルが移動するモデルの子孫です。", "destination");
+
+			// Removes the child from its current parent and adds it to the destination's list,
+			// then refreshes the depths of the moved subtree.
 			child.Parent.childrenList.Remove(child);
 			destination.childrenList.Add(child);
+			child.CheckStructAndDepth();
 		}
 
 		//指定したモデル(再帰で検索)を、別の親に移動します。
@@ -853,8 +855,12 @@ namespace GLSharp
 			if (target == destination)
 				throw new ArgumentException(" 引数 \"targetName\" と \"destination\" で指定されたオブジェクトが同一です。");
 
+			if (target.FindParent(destination) != null)
+				throw new ArgumentException("移動先のモデルが移動するモデルの子孫です。", "destination");
+
 			target.Parent.childrenList.Remove(target);
 			destination.childrenList.Add(target);
+			target.CheckStructAndDepth();
 		}
 
 		//指定したモデル名を持つ子モデルを、ツリーから削除する。

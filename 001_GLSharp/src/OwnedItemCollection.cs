@@ -198,6 +198,11 @@ namespace GLSharp
 			{
 				return;
 			}
+			// A bad index throws before the item leaves its previous owner.
+			if (index < 0 || index > this.list.Count)
+			{
+				throw new ArgumentOutOfRangeException("index");
+			}
 
 			this.SetItemOwnerToAdd(item);
 			this.list.Insert(index, item);

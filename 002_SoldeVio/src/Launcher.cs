@@ -82,7 +82,7 @@ namespace SoldeVio {
             var read_line = default(string);
             var file_stream = default(FileStream);
             try {
-                file_stream = File.Open(Path.GetFullPath(Setting.preload_path), FileMode.Open);
+                file_stream = File.Open(exec_full_path(Setting.preload_path), FileMode.Open);
             } catch (FileNotFoundException) {
                 return null;
             } catch (UnauthorizedAccessException) {

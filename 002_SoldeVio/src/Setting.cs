@@ -212,7 +212,14 @@ namespace SoldeVio {
 
             var doc = new XmlDocument();
 
-            XmlReader r = XmlReader.Create(path, settings);
+            XmlReader r;
+            try {
+                r = XmlReader.Create(path, settings);
+            } catch (Exception) {
+                // The file exists but can't be opened, e.g. locked or access denied.
+                xmltr.Close();
+                return false;
+            }
             try {
                 doc.Load(r);
             } catch (DirectoryNotFoundException) {

@@ -155,11 +155,11 @@ namespace SoldeVio
 		}
 		/// <summary>
 		/// Newest entry first, with no duplicates. For example, [a, b, c] plus c gives [c, a, b].
-		/// The Disposing check covers a launch that closed the form before it returned.
+		/// The Disposing and IsDisposed checks cover a launch that closed the form before it returned.
 		/// </summary>
 		private void add_history(string path)
 		{
-			if (this.history_box.Disposing)
+			if (this.history_box.Disposing || this.history_box.IsDisposed)
 				return;
 			if (this.history_box.Items.Contains(path))
 				this.history_box.Items.Remove(path);
@@ -170,6 +170,7 @@ namespace SoldeVio
 		/// forms then fall back to no background. On success they share one Image instance.
 		/// </summary>
 		private void load_bg() {
+			Image old_bg = this.BackgroundImage;
 			if ((Setting.bgfile_path != "") && Setting.isExistBGFile()) {
 				try
 				{
@@ -191,6 +192,9 @@ namespace SoldeVio
 				pf.BackgroundImage = null;
 				aw.BackgroundImage = null;
 			}
+			// The previous image is released once no form shows it.
+			if (old_bg != null)
+				old_bg.Dispose();
 		}
 		public void appWindowHide()
 		{

@@ -18,6 +18,8 @@ namespace VelneRen
         /// </summary>
         private int SelectNumber=111111;
         public SystemFile systemfile = new SystemFile();
+        // Set once the pattern data is read; data that failed to load is never saved over the file.
+        private bool dataLoaded = false;
         public Window1()
         {
             InitializeComponent();
@@ -77,12 +79,11 @@ namespace VelneRen
             {
                 XmlSerializer serializer = new XmlSerializer(typeof(SystemFile));
 
-                FileStream fs = new FileStream("Data/Pattern/SystemFile.xml",
-                    FileMode.Open);
+                using (FileStream fs = new FileStream("Data/Pattern/SystemFile.xml",
+                    FileMode.Open))
+                    systemfile= (SystemFile)serializer.Deserialize(fs);
 
-                systemfile= (SystemFile)serializer.Deserialize(fs);
-
-                fs.Close();
+                dataLoaded = true;
          }
             catch
             {
@@ -111,10 +112,9 @@ namespace VelneRen
                  XmlSerializer serializer = new XmlSerializer(typeof(SystemFile));
                  // Create truncates any existing file, so a failed serialize can leave it partly
                  // written.
-                 FileStream fs = new FileStream("Data/Pattern/SystemFile.xml",
-                     FileMode.Create);
-                 serializer.Serialize(fs, systemfile);
-                 fs.Close();
+                 using (FileStream fs = new FileStream("Data/Pattern/SystemFile.xml",
+                     FileMode.Create))
+                     serializer.Serialize(fs, systemfile);
              }
              catch
              {
@@ -125,8 +125,9 @@ namespace VelneRen
         private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
             // Only texts already stored with the save button reach the file; unsaved box edits are
-            // not written.
-            Save_Data();
+            // not written. Nothing is written when the data failed to load.
+            if (dataLoaded)
+                Save_Data();
         }
 
         private void savebutton_Click(object sender, RoutedEventArgs e)

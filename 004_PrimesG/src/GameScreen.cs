@@ -55,10 +55,11 @@ namespace PrimesG
 				pEXE.SynchronizingObject = Form1._form1Instance;
 
 				try {
-					// A bad path shows a message here, yet Run still returns 0.
+					// A bad path shows a message here, and Run returns 1.
 					pEXE.Start();
 				} catch {
 					System.Windows.Forms.MessageBox.Show("ファイルを実行できませんでした。ファイルのパスが間違っている可能性があります。");
+					return 1;
 				}
 			}
 			catch

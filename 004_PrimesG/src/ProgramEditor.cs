@@ -100,8 +100,8 @@ namespace PrimesG
             for (int i = 0; i < superrich.Count; i++)
             {
 
-                // Yes saves and No skips that tab. Cancel returns true at once, and the tabs after
-                // it are not asked.
+                // Yes saves and No skips that tab. Cancel, or a save that fails or is cancelled,
+                // returns true at once, and the tabs after it are not asked.
                 if (superrich[i].Saved == false)
                 {
                     result = MessageBox.Show(superrich[i].Text + "の変更を保存しますか？",
@@ -112,7 +112,10 @@ namespace PrimesG
 
                     if (result == DialogResult.Yes)
                     {
-                        superrich[i].SaveFile(superrich[i].FileName);
+                        if (superrich[i].SaveFile(superrich[i].FileName) == false)
+                        {
+                            return true;
+                        }
                     }
 
                     if (result == DialogResult.Cancel)
@@ -300,9 +303,12 @@ namespace PrimesG
                         return;
                     }
 
-                    // This goes through the menu handler, so the run starts whatever the save
-                    // returns. The Debug variant stops when SaveFile returns false.
-                    保存ToolStripMenuItem_Click(null, null);
+                    // Running stops here when the active tab could not be saved, as in the Debug
+                    // variant.
+                    if (SaveFile() == false)
+                    {
+                        return;
+                    }
 
                     Form1._form1Instance.toolStripStatus.Text = Form1._form1Instance.toolStripStatus.Text + "(自動セーブ)";
 
@@ -500,15 +506,16 @@ namespace PrimesG
             {
                 try
                 {
-                    // If Kill throws, for example because the process has exited or never started,
-                    // the entry stays in the list and is tried again on the next call.
+                    // Kill throws when the process has exited or never started; the entry is
+                    // released and dropped all the same.
                     cmdProcess[i].Kill();
-                    cmdProcess.RemoveAt(i);
-                    i--;
                 }
                 catch
                 {
                 }
+                cmdProcess[i].Dispose();
+                cmdProcess.RemoveAt(i);
+                i--;
             }
         }
 

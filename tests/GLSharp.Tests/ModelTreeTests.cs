@@ -82,8 +82,16 @@ namespace GLSharp.Tests
             Assert.Same(a1, find.Invoke(root.Children, new object[] { a1.GetDepthIndexes() }));
             Assert.Null(find.Invoke(root.Children, new object[] { new[] { 1, 0 } }));
 
+            // A model with an empty name on the search path.
+            a.Name = "";
+            Assert.Same(a, root.FindParent(a1));
+
             root.MoveChild("a1", b);
             Assert.Same(b, a1.Parent);
+            // Into its own descendant: refused, the tree stays as it was.
+            Assert.Throws<ArgumentException>(() => root.MoveChild("b", a1));
+            Assert.Throws<ArgumentException>(() => root.MoveChild(b, a1));
+            Assert.Same(root, b.Parent);
             Assert.Equal(new[] { 1, 0 }, a1.GetDepthIndexes());
             Assert.Throws<ArgumentException>(() => root.MoveChild(a, a));
 

@@ -111,12 +111,14 @@ namespace GLSharp.Tests
         [Fact]
         public void RejectsBadFilesAndMissingTextures()
         {
+            string current = Environment.CurrentDirectory;
             Assert.Throws<FileNotFoundException>(() => Load(Path.Combine(dir, "none.mqo")));
             string notMqo = Path.Combine(dir, "x.mqo");
             File.WriteAllText(notMqo, "hello\n");
             Assert.Throws<Exception>(() => Load(notMqo));
             string badIndex = Write("bad.mqo", Parent.Replace("M(1)", "M(7)"));
             Assert.Throws<FileLoadException>(() => Load(badIndex));
+            Assert.Equal(current, Environment.CurrentDirectory);
 
             File.Delete(Path.Combine(dir, "t.png"));
             string noTexture = Write("notex.mqo", Materials + Parent);

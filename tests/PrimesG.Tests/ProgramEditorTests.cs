@@ -64,8 +64,9 @@ namespace PrimesG.Tests
         }
 
         // Closes the next modal dialog (a message box); with text, answers a file dialog with that
-        // file name. Returns a flag that turns true once a dialog was met.
-        Func<bool> AnswerDialog(string text = null)
+        // file name; with a button, presses it first and closes the dialog after it. Returns a flag
+        // that turns true once a dialog was met.
+        Func<bool> AnswerDialog(string text = null, string button = null)
         {
             bool met = false;
             var timer = answering = new System.Windows.Forms.Timer { Interval = 300 };
@@ -74,8 +75,10 @@ namespace PrimesG.Tests
                 foreach (Form f in Application.OpenForms)
                 {
                     if (!f.Modal) continue;
-                    timer.Stop();
                     met = true;
+                    foreach (Control c in Descendants(f))
+                        if (c is Button && c.Text == button) { button = null; ((Button)c).PerformClick(); return; }
+                    timer.Stop();
                     if (text == null) { f.Close(); return; }
                     foreach (Control c in Descendants(f))
                         if (c is ComboBox && ((ComboBox)c).DropDownStyle != ComboBoxStyle.DropDownList) c.Text = text;
@@ -148,6 +151,10 @@ namespace PrimesG.Tests
             Func<bool> asked = AnswerDialog();
             Assert.True(editor.SaveCheck());
             Assert.True(asked());
+            // Yes, then the untitled tab's save dialog is cancelled: closing stops.
+            AnswerDialog(null, "Yes");
+            Assert.True(editor.SaveCheck());
+            Assert.False(editor.superrich[0].Saved);
 
             Call(editor, "タブの作成ToolStripMenuItem_Click");
             Assert.Equal(2, editor.superrich.Count);
@@ -210,6 +217,12 @@ namespace PrimesG.Tests
             screen.End();
             var process = (Process)typeof(GameScreen).GetField("pEXE", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(screen);
             WaitFor(() => process.HasExited);
+
+            // A start point that can't be run: a message, and Run says it failed.
+            form.setting.StartPoint = Path.Combine(temp, "none");
+            Func<bool> told = AnswerDialog();
+            Assert.Equal(1, new GameScreen().Run());
+            Assert.True(told());
         }
 
         [Fact]
@@ -230,9 +243,10 @@ namespace PrimesG.Tests
             Assert.Equal(2, editor.cmdProcess.Count);
             var consoles = editor.cmdProcess.ToArray();
             Assert.False(consoles[0].HasExited);
+            Process[] watched = { Process.GetProcessById(consoles[0].Id), Process.GetProcessById(consoles[1].Id) };
             editor.DeleteCmdProcess();
             Assert.Empty(editor.cmdProcess);
-            WaitFor(() => consoles[0].HasExited && consoles[1].HasExited);
+            WaitFor(() => watched[0].HasExited && watched[1].HasExited);
         }
 
         [Fact]

@@ -155,6 +155,10 @@ namespace SoldeVio.Tests
             Assert.False(Setting.load_from_xml(bad));
             Assert.False(Setting.load_from_xml(other));
             Assert.False(Setting.load_from_xml(Path.Combine(temp, "none.xml")));
+            string locked = Path.Combine(temp, "locked.xml");
+            File.WriteAllText(locked, "<mll_setting><ruby_dir>x</ruby_dir></mll_setting>");
+            using (new FileStream(locked, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+                Assert.False(Setting.load_from_xml(locked));
             Assert.Equal(ruby, Setting.ruby_dir);
         }
 
@@ -237,6 +241,30 @@ namespace SoldeVio.Tests
             Assert.False(form.IsDisposed);
             Assert.Equal(FormWindowState.Normal, form.WindowState);
             Assert.Equal("2", Get<Label>(form, "exitCodeLabel").Text);
+        }
+
+        [Fact]
+        public void PreloadFileInTheStartFolderRunsItsScriptAfterTheFolderChanged()
+        {
+            string script = Script("preloaded", 2);
+            string start = Directory.GetCurrentDirectory();
+            Setting.preload_path = "preload-" + Guid.NewGuid().ToString("N") + ".rb";
+            Setting.nothrow_file_path = script;
+            Setting.save();
+            File.WriteAllText(Setting.preload_path, script + "\n");
+            try
+            {
+                // As after a file dialog: the current folder is no longer the start folder.
+                Directory.SetCurrentDirectory(temp);
+                DismissMessageBox();
+                Start();
+                Assert.True(File.Exists(script + ".out"));
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(start);
+                File.Delete(Setting.preload_path);
+            }
         }
 
         [Fact]
