@@ -169,8 +169,6 @@ namespace GLSharp
                 currentDir = System.Environment.CurrentDirectory;
                 if (!File.Exists(mqoFilePath))
                 {
-                    // The directory has not been changed yet, so this restore leaves it as it was.
-                    System.Environment.CurrentDirectory = currentDir;
                     throw new FileNotFoundException("ファイルが見つかりません。 : " + mqoFilePath, mqoFilePath);
                 }
             }
@@ -215,7 +213,6 @@ namespace GLSharp
                 line = sr.ReadLine();
                 if (line != "Metasequoia Document")
                 {
-                    sr.Close();
                     throw new Exception("This file is not mqo file.");
                 }
 
@@ -339,9 +336,6 @@ namespace GLSharp
             {
                 // とじる
                 sr.Close();
-                // The reader was already closed on the line above, so this second Close is redundant.
-                if (sr != null)
-                    sr.Close();
                 // The loader changes the process-wide current directory to the model's folder so
                 // relative texture paths resolve. It is restored here, also when parsing throws.
                 if (assembly == null)
@@ -402,7 +396,7 @@ namespace GLSharp
             float power = ParseMatValue(line, "power(", ')');
             // The Metasequoia power value is multiplied by 1.28 before it is stored as shininess.
             // For example, 100 becomes 128. The save path divides it back.
-            power *= 1.28f;     // Metasequioa specular(0.0f to 1.0f) -> OpenGL specular(0.0f to 128.0f)
+            power *= 1.28f;     // Metasequoia specular(0.0f to 1.0f) -> OpenGL specular(0.0f to 128.0f)
 
             // This test uses "> 0" and not ">= 0", since "tex(" can never be at index 0: the line
             // begins with the quoted material name.
@@ -563,7 +557,7 @@ namespace GLSharp
                     }
                     else if (values[0] == MQObjChunkRotation)
                     {
-                        float[] HPB = new float[3];
+                        float[] HPB;
                         float H, P, B;
                         bool ret = float.TryParse(values[1], out H);
                         ret &= float.TryParse(values[2], out P);
@@ -583,7 +577,7 @@ namespace GLSharp
                     }
                     else if (values[0] == MQObjChunkTranslation)
                     {
-                        float[] temp = new float[3];
+                        float[] temp;
                         float X, Y, Z;
                         bool ret = float.TryParse(values[1], out X);
                         ret &= float.TryParse(values[2], out Y);
@@ -686,13 +680,13 @@ namespace GLSharp
                         // (byte 0 at first), so an earlier chunk's identical header line is not
                         // found again.
                         long vectorPos = Math.Max(vectorEnd, pos - 1024);
-                        // Serch "Vector"
+                        // Search "Vector"
                         sr.BaseStream.Seek(vectorPos, SeekOrigin.Begin);
                         byte[] binData = new byte[1024];
                         sr.BaseStream.Read(binData, 0, 1024);
                         Encoding enc = Encoding.Default;
                         byte[] vectorLine = enc.GetBytes(line);
-                        int serchIndex = 0;
+                        int searchIndex = 0;
                         int indexAfterVectorLine = -1;
                         // This scans the raw bytes for the encoded "Vector" header line; after a
                         // full match it skips to the next line feed so the payload starts at the
@@ -700,10 +694,10 @@ namespace GLSharp
                         // re-testing the current byte.
                         for (int i = 0; i < binData.Length; i++)
                         {
-                            if (binData[i] == vectorLine[serchIndex])
+                            if (binData[i] == vectorLine[searchIndex])
                             {
-                                serchIndex++;
-                                if (serchIndex == vectorLine.Length)
+                                searchIndex++;
+                                if (searchIndex == vectorLine.Length)
                                 {
                                     // Find "vector {" line
                                     byte lineFeed = 0x0a;
@@ -723,7 +717,7 @@ namespace GLSharp
                             }
                             else
                             {
-                                serchIndex = 0;
+                                searchIndex = 0;
                             }
                         }
                         // Improved binary load code
@@ -879,8 +873,8 @@ namespace GLSharp
         /// <param name="scale">メッシュを生成する際に、メッシュをスケーリングする比率を指定します。</param>
         /// <param name="displayListEnabled">ディスプレイリストを使用して描画するかどうかを指定します。</param>
         /// <param name="position">メッシュの座標を指定します。</param>
-        public MeshModel(string mqoFilePath, string name, float scale, bool displayListEnabled, MQOLoadingParams opotions, float[] position)
-            : this(mqoFilePath, name, scale, displayListEnabled, opotions)
+        public MeshModel(string mqoFilePath, string name, float scale, bool displayListEnabled, MQOLoadingParams options, float[] position)
+            : this(mqoFilePath, name, scale, displayListEnabled, options)
         {
             Position.PositionWorld = position;
         }
@@ -893,8 +887,8 @@ namespace GLSharp
         /// <param name="scale">メッシュを生成する際に、メッシュをスケーリングする比率を指定します。</param>
         /// <param name="displayListEnabled">ディスプレイリストを使用して描画するかどうかを指定します。</param>
         /// <param name="position">メッシュの座標を指定します。</param>
-        public MeshModel(string mqoFilePath, string name, float scale, bool displayListEnabled, MQOLoadingParams opotions, Position position)
-            : this(mqoFilePath, name, scale, displayListEnabled, opotions)
+        public MeshModel(string mqoFilePath, string name, float scale, bool displayListEnabled, MQOLoadingParams options, Position position)
+            : this(mqoFilePath, name, scale, displayListEnabled, options)
         {
             Position = position;
         }
@@ -1033,16 +1027,16 @@ namespace GLSharp
         /// </summary>
         /// <param name="showWireFrame">ワイヤーフレームの表示有無を設定出来ます。</param>
         /// <param name="lineWidth">ワイヤーフレームの線の太さを指定出来ます。</param>
-        /// <param name="useFaseMaterials">ワイヤーフレームの色を面のマテリアルを参照して指定するかを設定出来ます。</param>
+        /// <param name="useFaceMaterials">ワイヤーフレームの色を面のマテリアルを参照して指定するかを設定出来ます。</param>
         /// <param name="lighting">表示するときに陰影処理を行うかどうかを設定できまs。</param>
         /// <param name="hiddenByFaces">面に隠れて線を表示するかどうかを指定出来ます。</param>
-        public void SetShowWireFrameWithChildren(bool showWireFrame, float lineWidth, bool useFaseMaterials, bool lighting, bool hiddenByFaces)
+        public void SetShowWireFrameWithChildren(bool showWireFrame, float lineWidth, bool useFaceMaterials, bool lighting, bool hiddenByFaces)
         {
             // self
             if (mesh != null)
             {
                 mesh.showWireFrame = showWireFrame;
-                mesh.wireframeUseFaceMaterial = useFaseMaterials;
+                mesh.wireframeUseFaceMaterial = useFaceMaterials;
                 mesh.wireframeLighting = lighting;
                 mesh.wireframeLineWidth = lineWidth;
                 mesh.hiddenByFaces = hiddenByFaces;
@@ -1055,7 +1049,7 @@ namespace GLSharp
                 if (Children[i] is MeshModel)
                 {
                     child = (MeshModel)Children[i];
-                    child.SetShowWireFrameWithChildren(showWireFrame, lineWidth, useFaseMaterials, lighting, hiddenByFaces);
+                    child.SetShowWireFrameWithChildren(showWireFrame, lineWidth, useFaceMaterials, lighting, hiddenByFaces);
                 }
             }
         }
@@ -1164,14 +1158,14 @@ namespace GLSharp
         /// </summary>
         /// <param name="showNormals">頂点法線の表示有無を指定出来ます。</param>
         /// <param name="width">頂点法線の線の太さを指定出来ます。</param>
-        /// <param name="lenth">頂点法線の長さを指定出来ます。</param>
-        public void SetShowVertexNormalsWithChildren(bool showNormals, float width, float lenth)
+        /// <param name="length">頂点法線の長さを指定出来ます。</param>
+        public void SetShowVertexNormalsWithChildren(bool showNormals, float width, float length)
         {
             // self
             if (mesh != null)
             {
                 mesh.showVertexNormals = showNormals;
-                mesh.vertexNormalLength = lenth;
+                mesh.vertexNormalLength = length;
                 mesh.vertexNormalWidth = width;
             }
 
@@ -1182,7 +1176,7 @@ namespace GLSharp
                 if (Children[i] is MeshModel)
                 {
                     child = (MeshModel)Children[i];
-                    child.SetShowVertexNormalsWithChildren(showNormals, width, lenth);
+                    child.SetShowVertexNormalsWithChildren(showNormals, width, length);
                 }
             }
         }
@@ -1240,14 +1234,14 @@ namespace GLSharp
         /// </summary>
         /// <param name="showNormals">面法線の表示有無を指定出来ます。</param>
         /// <param name="width">面法線の線の太さを指定出来ます。</param>
-        /// <param name="lenth">面法線の長さを指定出来ます。</param>
-        public void SetShowFaceNormalsWithChildren(bool showNormals, float width, float lenth)
+        /// <param name="length">面法線の長さを指定出来ます。</param>
+        public void SetShowFaceNormalsWithChildren(bool showNormals, float width, float length)
         {
             // self
             if (mesh != null)
             {
                 mesh.showFaceNormals = showNormals;
-                mesh.faceNormalLength = lenth;
+                mesh.faceNormalLength = length;
                 mesh.faceNormalWidth = width;
             }
 
@@ -1258,7 +1252,7 @@ namespace GLSharp
                 if (Children[i] is MeshModel)
                 {
                     child = (MeshModel)Children[i];
-                    child.SetShowFaceNormalsWithChildren(showNormals, width, lenth);
+                    child.SetShowFaceNormalsWithChildren(showNormals, width, length);
                 }
             }
         }
@@ -1268,17 +1262,17 @@ namespace GLSharp
         /// </summary>
         /// <param name="showVertexes">頂点の表示設定を行出来ます。</param>
         /// <param name="pointSize">頂点のポイントの大きさを指定出来ます。</param>
-        /// <param name="useFaseMaterials">マテリアルを参照して指定するかを設定出来ます。</param>
+        /// <param name="useFaceMaterials">マテリアルを参照して指定するかを設定出来ます。</param>
         /// <param name="lighting">表示するときに陰影処理を行うかどうかを設定できまs。</param>
         /// <param name="hiddenByFaces">面に隠れて線を表示するかどうかを指定出来ます。</param>
-        public void SetShowVertexPointsWithChildren(bool showVertexes, float pointSize, bool useFaseMaterials, bool lighting, bool hiddenByFaces)
+        public void SetShowVertexPointsWithChildren(bool showVertexes, float pointSize, bool useFaceMaterials, bool lighting, bool hiddenByFaces)
         {
             // self
             if (mesh != null)
             {
                 mesh.showVertexPoints = showVertexes;
                 mesh.pointSize = pointSize;
-                mesh.vertexPointsUseFaceMaterial = useFaseMaterials;
+                mesh.vertexPointsUseFaceMaterial = useFaceMaterials;
                 mesh.vertexPointsLighting = lighting;
                 mesh.hiddenByFaces = hiddenByFaces;
             }
@@ -1290,7 +1284,7 @@ namespace GLSharp
                 if (Children[i] is MeshModel)
                 {
                     child = (MeshModel)Children[i];
-                    child.SetShowVertexPointsWithChildren(showVertexes, pointSize, useFaseMaterials, lighting, hiddenByFaces);
+                    child.SetShowVertexPointsWithChildren(showVertexes, pointSize, useFaceMaterials, lighting, hiddenByFaces);
                 }
             }
         }
@@ -1389,12 +1383,12 @@ namespace GLSharp
                 {
                     if ((models[i] != null) && (models[i] is MeshModel))
                     {
-                        List<Material> righted = ((MeshModel)models[i]).GetAllMaterials();
-                        for (int j = 0; j < righted.Count; j++)
+                        List<Material> modelMaterials = ((MeshModel)models[i]).GetAllMaterials();
+                        for (int j = 0; j < modelMaterials.Count; j++)
                         {
-                            if (!materials.Contains(righted[j]))
+                            if (!materials.Contains(modelMaterials[j]))
                             {
-                                materials.Add(righted[j]);
+                                materials.Add(modelMaterials[j]);
                             }
                         }
                     }
@@ -1406,42 +1400,42 @@ namespace GLSharp
                 sw.WriteLine("}");
 
                 // Models to array
-                List<Model> models2 = new List<Model>();
+                List<Model> allModels = new List<Model>();
                 for (int i = 0; i < models.Count; i++)
                 {
                     List<Model> modelsInModelTree = models[i].ToModelList();
-                    models2.AddRange(modelsInModelTree);
+                    allModels.AddRange(modelsInModelTree);
                 }
 
                 // Fields
-                Stack<float[]> matrixStac = new Stack<float[]>();
+                Stack<float[]> matrixStack = new Stack<float[]>();
                 // Each object pushes a copy of its parent's accumulated matrix; siblings pop one
                 // entry and climbing up pops depth - next + 1 entries, so the top of the stack is
                 // always the current object's parent transform.
-                matrixStac.Push(Matrix.IdentityF);
-                Stack<int> parentIndexStac = new Stack<int>();
-                parentIndexStac.Push(0);
+                matrixStack.Push(Matrix.IdentityF);
+                Stack<int> parentIndexStack = new Stack<int>();
+                parentIndexStack.Push(0);
 
                 // Objects
                 string objName, objNameLower;
                 int depth = 0, depthNext = 0, currentLocalID = 0, sameNameCount;
-                for (int i = 0; i < models2.Count; i++)
+                for (int i = 0; i < allModels.Count; i++)
                 {
-                    objName = models2[i].Name;
+                    objName = allModels[i].Name;
                     objNameLower = objName.ToLower();
-                    depth = models2[i].GetDepth();
-                    matrixStac.Push((float[])matrixStac.Peek().Clone());
+                    depth = allModels[i].GetDepth();
+                    matrixStack.Push((float[])matrixStack.Peek().Clone());
 
                     // Carrier nodes such as the loaded root are not written, but they still take
                     // part in depth tracking. Duplicate names, compared case-insensitively, get
                     // "_n" appended.
-                    if (models2[i] != null && (models2[i] is MeshModel) && models2[i].Carrier != true)
+                    if (allModels[i] != null && (allModels[i] is MeshModel) && allModels[i].Carrier != true)
                     {
                         // If exist same name object, add '_' and number to objName
                         sameNameCount = 0;
                         for (int j = 0; j < i; j++)
                         {
-                            if (models2[j].Name.ToLower() == objNameLower)
+                            if (allModels[j].Name.ToLower() == objNameLower)
                             {
                                 sameNameCount++;
                             }
@@ -1452,23 +1446,23 @@ namespace GLSharp
                         }
 
                         // Write object to mqo
-                        WriteMQObject(sw, models2[i], scale, materials, objName, matrixStac.Peek(), currentLocalID);
+                        WriteMQObject(sw, allModels[i], scale, materials, objName, matrixStack.Peek(), currentLocalID);
                     }
 
-                    if (i == models2.Count - 1) break;
+                    if (i == allModels.Count - 1) break;
 
-                    depthNext = models2[i + 1].GetDepth();
+                    depthNext = allModels[i + 1].GetDepth();
                     if (depthNext > depth)
                     {
-                        if (!models2[i].Carrier)
+                        if (!allModels[i].Carrier)
                         {
                             currentLocalID++;
                         }
-                        parentIndexStac.Push(currentLocalID);
+                        parentIndexStack.Push(currentLocalID);
                     }
                     else if (depthNext == depth)
                     {
-                        matrixStac.Pop();
+                        matrixStack.Pop();
                     }
                     else if (depthNext < depth)
                     {
@@ -1477,10 +1471,10 @@ namespace GLSharp
                         int num = depth - depthNext + 1;
                         for (int j = 0; j < num; j++)
                         {
-                            matrixStac.Pop();
-                            if (j > 0) parentIndexStac.Pop();
+                            matrixStack.Pop();
+                            if (j > 0) parentIndexStack.Pop();
                         }
-                        currentLocalID = parentIndexStac.Peek();
+                        currentLocalID = parentIndexStack.Peek();
                     }
                 }
             }
@@ -1598,7 +1592,7 @@ namespace GLSharp
         /// <summary>
         /// MQOファイルにMeshModelを書き出すときにデータを書き出すクラス
         /// </summary>
-        static private void WriteVertexes(StreamWriter sw, Mesh mesh, float[] matrixStac, float scale)
+        static private void WriteVertexes(StreamWriter sw, Mesh mesh, float[] matrix, float scale)
         {
             if (mesh == null || mesh.Vertexes.Count == 0)
             {
@@ -1610,7 +1604,7 @@ namespace GLSharp
             float[] tmp;
             for (int i = 0; i < mesh.Vertexes.Count; i++)
             {
-                tmp = Matrix.GetTransformedCoord(mesh.Vertexes[i], matrixStac);
+                tmp = Matrix.GetTransformedCoord(mesh.Vertexes[i], matrix);
                 sw.WriteLine("\t\t {0} {1} {2}", tmp[0] * scale, tmp[1] * scale, tmp[2] * scale);
             }
             sw.WriteLine("\t}");
@@ -1713,7 +1707,7 @@ namespace GLSharp
 
         #endregion
 
-        #region // Propertiies
+        #region // Properties
 
         /// <summary>
         /// このModelの階層内に出るMaterialを重複なしで取得します。

@@ -123,7 +123,7 @@ namespace GLSharp
 			public Model Find(int[] depthIndexes)
 			{
 				if (depthIndexes == null)
-					throw new ArgumentNullException("indexes");
+					throw new ArgumentNullException("depthIndexes");
 
 				// An empty array names no child.
 				if (depthIndexes.Length == 0 || depthIndexes[0] >= Count || depthIndexes[0] < 0)
@@ -180,7 +180,7 @@ namespace GLSharp
 		/// <summary>
 		/// 子モデルに適用するメソッドを表します。
 		/// </summary>
-		public delegate void ApplyToChild<ArgumentType>(Model child, ArgumentType argment);
+		public delegate void ApplyToChild<ArgumentType>(Model child, ArgumentType argument);
 
 		//ディスプレイリストが呼び出されたときに発生するイベント
 		public event ModelEventHandler DisplayListCalled;
@@ -207,8 +207,7 @@ namespace GLSharp
 		//このモデルの名前を取得または設定します。
 		public virtual string Name
 		{
-			// Returns a new string copy of the stored name, or null if the name was set to null.
-			get { return name == null ? null : new string(name.ToCharArray()); }
+			get { return name; }
 			set { name = value; }
 		}
 
@@ -228,7 +227,7 @@ namespace GLSharp
 		}
 
 		//このモデルのディスプレイリストが存在しているかどうかを取得します。
-		public virtual bool Listed { get { return !(displayList == null); } }
+		public virtual bool Listed { get { return displayList != null; } }
 
 		//このモデルを表示するかどうかを示す値を取得または設定します。
 		public virtual bool Visible { get { return visible; } set { visible = value; } }
@@ -742,8 +741,7 @@ namespace GLSharp
 		//n番目に見つけた子を返します。 n番目は、子の子モデルを調べる際に、自分の子モデルより、その子、孫モデルと調べていったときに、count回目に見つかるモデルのことです。
 		public Model FindChild(int n)
 		{
-			int number = n;
-			return FindChildPrivate(ref number);
+			return FindChildPrivate(ref n);
 		}
 
 		//子モデルから指定した名前を持つモデルを再帰的に検索します。
@@ -755,8 +753,7 @@ namespace GLSharp
 
 			Model parent = null;
 
-			int index = -1;
-			index = childrenList.IndexOf(childName);
+			int index = childrenList.IndexOf(childName);
 
 			if (index != -1)
 			{
@@ -785,8 +782,7 @@ namespace GLSharp
 
 			Model parent = null;
 
-			int index = -1;
-			index = childrenList.IndexOf(child);
+			int index = childrenList.IndexOf(child);
 
 			if (index != -1)
 			{
@@ -817,16 +813,16 @@ namespace GLSharp
 		}
 
 		//指定した名前の子モデル(再帰で検索)を、別の親に移動します。
-		public void MoveChild(string targetNmae, Model destination)
+		public void MoveChild(string targetName, Model destination)
 		{
-			Model target = FindParent(targetNmae);
-			Model child = target != null ? target.FindChild(targetNmae) : null;
+			Model target = FindParent(targetName);
+			Model child = target != null ? target.FindChild(targetName) : null;
 
 			if (destination == null)
 				throw new ArgumentNullException("destination", "移動先のモデルがnullです。");
 
 			if (target == null)
-				throw new ArgumentException("このモデルの子モデルではありません。", "targetNmae");
+				throw new ArgumentException("このモデルの子モデルではありません。", "targetName");
 
 			if (child == destination)
 				throw new ArgumentException(" 引数 \"targetName\" と \"destination\" で指定されたオブジェクトが同一です。");
@@ -864,12 +860,12 @@ namespace GLSharp
 		}
 
 		//指定したモデル名を持つ子モデルを、ツリーから削除する。
-		public void RemoveChild(string targetNmae)
+		public void RemoveChild(string targetName)
 		{
-			Model target = FindChild(targetNmae);
+			Model target = FindChild(targetName);
 
 			if (target == null)
-				throw new ArgumentException("このモデルの子モデルではありません。", "targetNmae");
+				throw new ArgumentException("このモデルの子モデルではありません。", "targetName");
 
 			target.Parent.childrenList.Remove(target);
 		}
@@ -881,12 +877,12 @@ namespace GLSharp
 		}
 
 		//このモデルの子モデルに指定したメソッドを適用します。
-		public virtual void ForEachOfChildren<ArgmentType>(ApplyToChild<ArgmentType> method, ArgmentType argument)
+		public virtual void ForEachOfChildren<ArgumentType>(ApplyToChild<ArgumentType> method, ArgumentType argument)
 		{
 			method.Invoke(this, argument);
 
 			for (int i = 0; i < childrenList.Count; i++)
-				childrenList[i].ForEachOfChildren<ArgmentType>(method, argument);
+				childrenList[i].ForEachOfChildren<ArgumentType>(method, argument);
 		}
 
 		//このモデルと、子モデルをすべてまとめて配列にして返します。
@@ -955,9 +951,8 @@ namespace GLSharp
 			if (Parent == null)
 				return;
 
-			Model parent = Parent;
-			parent.ApplyParentPosition();
-			parent.ApplyPosition();
+			Parent.ApplyParentPosition();
+			Parent.ApplyPosition();
 		}
 
 		#endregion
