@@ -79,8 +79,8 @@ namespace SoldeVio {
 
         //preloadrb内にある起動するファイル名を取得する
         public static string preload_file_path() {
-            var read_line = default(string);
-            var file_stream = default(FileStream);
+            string read_line;
+            FileStream file_stream;
             try {
                 file_stream = File.Open(exec_full_path(Setting.preload_path), FileMode.Open);
             } catch (FileNotFoundException) {

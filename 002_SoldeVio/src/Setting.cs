@@ -204,8 +204,8 @@ namespace SoldeVio {
             var MyAssembly = Assembly.GetExecutingAssembly();
             // The schema is an embedded resource. If the resource name does not match, the stream
             // is null and the reader setup fails before the try block is reached.
-            Stream schma_path = MyAssembly.GetManifestResourceStream("SoldeVio.mll_setting.xsd");
-            var xmltr = new XmlTextReader(schma_path);
+            Stream schema_stream = MyAssembly.GetManifestResourceStream("SoldeVio.mll_setting.xsd");
+            var xmltr = new XmlTextReader(schema_stream);
             var settings = new XmlReaderSettings();
             settings.Schemas.Add(null, xmltr);
             settings.ValidationType = ValidationType.Schema;
@@ -290,19 +290,19 @@ namespace SoldeVio {
             var MyAssembly = Assembly.GetExecutingAssembly();
 
             // stream for setting file
-            Stream schma_path = MyAssembly.GetManifestResourceStream("SoldeVio.mll_setting.xsd");
-            var xmltr = new XmlTextReader(schma_path);
+            Stream schema_stream = MyAssembly.GetManifestResourceStream("SoldeVio.mll_setting.xsd");
+            var xmltr = new XmlTextReader(schema_stream);
             var settings = new XmlReaderSettings();
             settings.Schemas.Add(null, xmltr);
             settings.ValidationType = ValidationType.Schema;
 
             var doc = new XmlDocument();
             // load from sample xml
-            Stream nil_sample = MyAssembly.GetManifestResourceStream("SoldeVio.mll_setting_sample.xml");
+            Stream sample_stream = MyAssembly.GetManifestResourceStream("SoldeVio.mll_setting_sample.xml");
 
             // Export also validates the built-in sample against the schema. No exception handling
             // surrounds this, so a broken resource throws out of save_to_xml.
-            XmlReader r = XmlReader.Create(nil_sample, settings);
+            XmlReader r = XmlReader.Create(sample_stream, settings);
             doc.Load(r);
 
             r.Close();

@@ -9,11 +9,11 @@ namespace SoldeVio
 {
 	public partial class main_form : Form
 	{
-		private const Keys c_d0 = Keys.Space | Keys.ShiftKey | Keys.Control;
+		private const Keys c_d0 = Keys.D0 | Keys.Control;
 		private const Keys c_n0 = Keys.NumPad0 | Keys.Control;
-		private const Keys c_d1 = Keys.Space | Keys.ShiftKey | Keys.Control | Keys.LButton;
+		private const Keys c_d1 = Keys.D1 | Keys.Control;
 		private const Keys c_n1 = Keys.NumPad1 | Keys.Control;
-		private const Keys c_d2 = Keys.Space | Keys.ShiftKey | Keys.Control | Keys.RButton;
+		private const Keys c_d2 = Keys.D2 | Keys.Control;
 		private const Keys c_n2 = Keys.NumPad2 | Keys.Control;
 		PrefForm pf;
 		AppWindow aw;
@@ -129,7 +129,7 @@ namespace SoldeVio
 					this.Update();
 					Application.DoEvents();
 				}
-			}catch(InvalidOperationException ioe)
+			}catch(InvalidOperationException)
 			{
 				Launcher.executing_process = null;
 			}
@@ -179,7 +179,7 @@ namespace SoldeVio
 					aw.BackgroundImage = this.BackgroundImage;
 					
 				}
-				catch (System.OutOfMemoryException ee)
+				catch (System.OutOfMemoryException)
 				{
 					this.BackgroundImage = null;
 					pf.BackgroundImage = null;
@@ -250,7 +250,7 @@ namespace SoldeVio
 								Application.Exit();
 								return;
 							}
-							Console.Out.WriteLine("Usage: -e/--entry_app {{XML file({0}) dir}}", "dorvalia_app.xml");
+							Console.Out.WriteLine("Usage: -e/--entry_app {{XML file({0}) dir}}", Setting.app_filename);
 							Application.Exit();
 							return;
 						default:
@@ -423,26 +423,25 @@ namespace SoldeVio
 		
 		void main_form_KeyDown(object sender, KeyEventArgs e)
 		{
-			// These cases have the same values as c_d0 through c_n2. KeyPreview lets the form see
-			// the keys before the focused control does.
+			// KeyPreview lets the form see the keys before the focused control does.
 			switch (e.KeyData)
 			{
-				case Keys.Space | Keys.ShiftKey | Keys.Control:
-				case Keys.NumPad0 | Keys.Control:
+				case c_d0:
+				case c_n0:
 					if (history_box.Items.Count == 0) break;
 					re_exec_btn_Click(sender,null);
 					e.Handled = true;
 					break;
-				case (Keys.Space | Keys.ShiftKey | Keys.Control)| Keys.LButton:
-				case Keys.NumPad1 | Keys.Control:
+				case c_d1:
+				case c_n1:
 					// Index 1 needs at least two entries, and index 2 needs at least three.
 					if (history_box.Items.Count <= 1) break;
 					history_box.SelectedItem = history_box.Items[1];
 					re_exec_btn_Click(sender,null);
 					e.Handled = true;
 					break;
-				case (Keys.Space | Keys.ShiftKey | Keys.Control)| Keys.RButton:
-				case Keys.NumPad2 | Keys.Control:
+				case c_d2:
+				case c_n2:
 					if (history_box.Items.Count <= 2) break;
 					history_box.SelectedItem = history_box.Items[2];
 					re_exec_btn_Click(sender,null);
@@ -569,7 +568,7 @@ namespace SoldeVio
 				}else{
 					MessageBox.Show(string.Format("ディレクトリ{0}に\r\n"+
 					                              "ファイル{1}が見つかりませんでした。",dir,
-					                              "dorvalia_app.xml"),
+					                              Setting.app_filename),
 					                "警告",
 					                MessageBoxButtons.OK,
 					                MessageBoxIcon.Hand);
