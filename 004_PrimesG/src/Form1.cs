@@ -25,8 +25,8 @@ namespace PrimesG
         public Form1()
         {
             _form1Instance = this;
-            setting = Load<Setting>("Setting.xml");
-            systemfile = Load<SystemFile>("SystemFile.xml");
+            setting = LoadXml<Setting>("Setting.xml");
+            systemfile = LoadXml<SystemFile>("SystemFile.xml");
 
             Text = "PrimesG";
             ClientSize = new System.Drawing.Size(800, 600);
@@ -52,7 +52,7 @@ namespace PrimesG
         /// <summary>
         /// Reads name beside the program; the constructor's defaults when there is no such file.
         /// </summary>
-        private static T Load<T>(string name) where T : new()
+        private static T LoadXml<T>(string name) where T : new()
         {
             string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name);
             if (!File.Exists(path))
@@ -78,7 +78,7 @@ namespace PrimesG
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
             base.OnFormClosing(e);
-            programEditor.ObjectDaleteCheck();
+            programEditor.ObjectDeleteCheck();
             if (programEditor.SaveCheck())
             {
                 e.Cancel = true;

@@ -143,7 +143,7 @@ namespace PrimesG
         public bool SaveFile()
         {
             // Tabs flagged for deletion are dropped before the active tab is looked up.
-            ObjectDaleteCheck();
+            ObjectDeleteCheck();
 
             for (int i = 0; i < superrich.Count; i++)
             {
@@ -207,7 +207,7 @@ namespace PrimesG
         public void 開くToolStripMenuItem_Click(object sender, EventArgs e)
         {
 
-            ObjectDaleteCheck();
+            ObjectDeleteCheck();
 
 
 
@@ -287,7 +287,7 @@ namespace PrimesG
         private void コマンドラインでテストToolStripMenuItem_Click(object sender, EventArgs e)
         {
 
-            ObjectDaleteCheck();
+            ObjectDeleteCheck();
 
 
 
@@ -312,21 +312,21 @@ namespace PrimesG
 
                     Form1._form1Instance.toolStripStatus.Text = Form1._form1Instance.toolStripStatus.Text + "(自動セーブ)";
 
-                    string argment;
+                    string argument;
 
 
                     if (Form1._form1Instance.systemfile.NomiyakoPack)
                     {
                         // The -Ks option is passed only on this branch.
-                        argment = "/K ruby \"" + superrich[i].FileName + "\" -Ks";
+                        argument = "/K ruby \"" + superrich[i].FileName + "\" -Ks";
                     }
                     else
                     {
-                        argment = "/K \"\"" + Form1._form1Instance.systemfile.DorvaliaPass + "\\bin\\ruby.exe\" \"" + superrich[i].FileName + "\"\"";
+                        argument = "/K \"\"" + Form1._form1Instance.systemfile.DorvaliaPass + "\\bin\\ruby.exe\" \"" + superrich[i].FileName + "\"\"";
                     }
 
 
-                    RubyExecute(argment, false);
+                    RubyExecute(argument, false);
 
                     return;
 
@@ -361,20 +361,20 @@ namespace PrimesG
         private void iRBテストToolStripMenuItem_Click(object sender, EventArgs e)
         {
 
-            string argment = "/K irb";
+            string argument = "/K irb";
 
-            RubyExecute(argment, true);
+            RubyExecute(argument, true);
         }
 
         private void iRBシンプルプロンプトテストToolStripMenuItem_Click(object sender, EventArgs e)
         {
 
-            string argment = "/K irb --simple-prompt";
+            string argument = "/K irb --simple-prompt";
 
-            RubyExecute(argment, true);
+            RubyExecute(argument, true);
         }
 
-        private void RubyExecute(string argments, bool prompt)
+        private void RubyExecute(string arguments, bool prompt)
         {
 
 
@@ -393,7 +393,7 @@ namespace PrimesG
             // With shell execute the console window is shown and CreateNoWindow has no effect.
             // Without it, cmd runs hidden, and /K keeps it alive until it is killed.
             ps1.StartInfo.UseShellExecute = prompt;
-            ps1.StartInfo.Arguments = argments;
+            ps1.StartInfo.Arguments = arguments;
             ps1.EnableRaisingEvents = true;
             // Raises the Exited event on this form's UI thread.
             ps1.SynchronizingObject = this;
@@ -416,12 +416,12 @@ namespace PrimesG
 
 
         //削除フラグが立っているファイルを削除する
-        public void ObjectDaleteCheck()
+        public void ObjectDeleteCheck()
         {
 
             for (int i = 0; i < superrich.Count; i++)
             {
-                if (superrich[i].PleaseDalete == true)
+                if (superrich[i].PleaseDelete == true)
                 {
                     // Stepping i back after RemoveAt keeps the element that slid into slot i from
                     // being skipped.
@@ -454,7 +454,7 @@ namespace PrimesG
 
         private void コマンドラインテストプロンプトToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            ObjectDaleteCheck();
+            ObjectDeleteCheck();
 
 
 
@@ -475,20 +475,20 @@ namespace PrimesG
 
                     Form1._form1Instance.toolStripStatus.Text = Form1._form1Instance.toolStripStatus.Text + "(自動セーブ)";
 
-                    string argment;
+                    string argument;
 
 
                     if (Form1._form1Instance.systemfile.NomiyakoPack)
                     {
-                        argment = "/K ruby \"" + superrich[i].FileName + "\" -Ks";
+                        argument = "/K ruby \"" + superrich[i].FileName + "\" -Ks";
                     }
                     else
                     {
-                        argment = "/K \"\"" + Form1._form1Instance.systemfile.DorvaliaPass + "\\bin\\ruby.exe\" \"" + superrich[i].FileName + "\"\"";
+                        argument = "/K \"\"" + Form1._form1Instance.systemfile.DorvaliaPass + "\\bin\\ruby.exe\" \"" + superrich[i].FileName + "\"\"";
                     }
 
 
-                    RubyExecute(argment, true);
+                    RubyExecute(argument, true);
 
                     return;
 
@@ -626,7 +626,7 @@ namespace PrimesG
 
         private void 名前を付けて保存ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            ObjectDaleteCheck();
+            ObjectDeleteCheck();
 
             for (int i = 0; i < superrich.Count; i++)
             {
@@ -653,14 +653,14 @@ namespace PrimesG
                 {
 
                     search.ShowDialog();
-                    // The dialog sets Seach itself. If it is false after closing, no search is
+                    // The dialog sets Searching itself. If it is false after closing, no search is
                     // started.
-                    if (search.Seach == false) { break; }
+                    if (search.Searching == false) { break; }
 
                     // An index into superrich. Later slide searches use whatever tab sits at that
                     // position.
-                    search.i = i;
-                    search.Seach = true;
+                    search.superrichIndex = i;
+                    search.Searching = true;
 
                     スライド検索ToolStripMenuItem_Click(null, null);
 
@@ -668,22 +668,21 @@ namespace PrimesG
                 }
                 // Runs for each tab that is not active. If no tab is active, slide search stays
                 // disabled.
-                search.Seach = false;
+                search.Searching = false;
             }
         }
 
         private void スライド検索ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            if (search.Seach == true)
+            if (search.Searching == true)
             {
                 try
                 {
 
-                    int i = search.i;
-                    Sgry.Azuki.SearchResult sr = new Sgry.Azuki.SearchResult(0, 0);
+                    int i = search.superrichIndex;
                     // The search starts at the caret, and the selection set below moves the caret
                     // to the end of the match, so repeated calls step through the matches.
-                    sr = superrich[i].superRichTextBox1.Document.FindNext(search.textBox1.Text, superrich[i].superRichTextBox1.CaretIndex);
+                    Sgry.Azuki.SearchResult sr = superrich[i].superRichTextBox1.Document.FindNext(search.textBox1.Text, superrich[i].superRichTextBox1.CaretIndex);
 
                     // When FindNext finds no further match, using sr throws and the catch reports
                     // that the search has ended.

@@ -3,14 +3,14 @@ using System.Windows.Forms;
 namespace PrimesG
 {
     /// <summary>
-    /// Asks for the search word. Seach is true only when the user confirms a word; i is the index
+    /// Asks for the search word. Searching is true only when the user confirms a word; superrichIndex is the index
     /// of the tab that ProgramEditor searches.
     /// </summary>
     public class Search : Form
     {
         public TextBox textBox1 = new TextBox { Width = 240 };
-        public bool Seach;
-        public int i;
+        public bool Searching;
+        public int superrichIndex;
 
         public Search()
         {
@@ -31,7 +31,7 @@ namespace PrimesG
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
             base.OnFormClosed(e);
-            Seach = DialogResult == DialogResult.OK;
+            Searching = DialogResult == DialogResult.OK;
         }
     }
 }

@@ -9,14 +9,14 @@ namespace PrimesG
 {
     /// <summary>
     /// One editor tab of ProgramEditor. FileName starts as the tab title; Saved turns false on
-    /// every edit; PleaseDalete is set when the tab closes, so ProgramEditor drops it.
+    /// every edit; PleaseDelete is set when the tab closes, so ProgramEditor drops it.
     /// </summary>
     public class SuperRich : DockContent
     {
         public AzukiControl superRichTextBox1 = new AzukiControl { Dock = DockStyle.Fill };
         public string FileName;
         public bool Saved = true;
-        public bool PleaseDalete = false;
+        public bool PleaseDelete = false;
 
         public SuperRich()
         {
@@ -27,7 +27,7 @@ namespace PrimesG
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
             base.OnFormClosed(e);
-            PleaseDalete = true;
+            PleaseDelete = true;
         }
 
         // Ruby_UTF8N: UTF-8 without a byte order mark; otherwise the system's encoding.

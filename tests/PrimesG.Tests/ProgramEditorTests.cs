@@ -189,8 +189,8 @@ namespace PrimesG.Tests
             box.Select(0, 0);
             var search = (Search)typeof(ProgramEditor).GetField("search", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             search.textBox1.Text = "ab";
-            search.Seach = true;
-            search.i = 0;
+            search.Searching = true;
+            search.superrichIndex = 0;
 
             Call(editor, "スライド検索ToolStripMenuItem_Click");
             Assert.Equal(0, box.SelectionStart);
