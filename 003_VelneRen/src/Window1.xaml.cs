@@ -149,8 +149,7 @@ namespace VelneRen
         }
         private void tree_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
         {
-            TextBlock Item = new TextBlock();
-            Item = (TextBlock)tree.SelectedItem;
+            TextBlock Item = (TextBlock)tree.SelectedItem;
             // Bound of 23 matches the array sizes in SystemFile; a shorter loaded list throws per
             // index and is reported inside the loop.
             for (int i = 0; i < 23; i++)
