@@ -222,7 +222,7 @@ namespace GLSharp
                 // object.
                 texDict.buildMipMaps = options.TextureMipmap;
                 texDict.useAnisotropicFilter = options.TexturerAnisotropicFilte;
-                texDict.anisotropicFilterParram = options.AnisotropicFilterParam;
+                texDict.anisotropicFilterParam = options.AnisotropicFilterParam;
                 // End of the last binary Vector payload read; the next search starts there.
                 long vectorEnd = 0;
                 while ((line = sr.ReadLine()) != null)

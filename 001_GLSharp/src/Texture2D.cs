@@ -101,7 +101,7 @@ namespace GLSharp
 		Dictionary<string, Texture2D> textures = new Dictionary<string, Texture2D>();
 		public bool buildMipMaps = true;
 		public bool useAnisotropicFilter = true;
-		public float anisotropicFilterParram = 4f;
+		public float anisotropicFilterParam = 4f;
 
 		public Texture2D this[string imageFilePath]
 		{
@@ -130,7 +130,7 @@ namespace GLSharp
 				texture = load();
 				texture.Mipmap = buildMipMaps;
 				texture.AnisotropicFilter = useAnisotropicFilter;
-				texture.AnisotropicFilterParam = anisotropicFilterParram;
+				texture.AnisotropicFilterParam = anisotropicFilterParam;
 				textures[key] = texture;
 			}
 			return texture;
