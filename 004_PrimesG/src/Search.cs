@@ -3,8 +3,8 @@ using System.Windows.Forms;
 namespace PrimesG
 {
     /// <summary>
-    /// Asks for the search word. Searching is true only when the user confirms a word; superrichIndex is the index
-    /// of the tab that ProgramEditor searches.
+    /// Asks for the search word. Searching is true only when the user confirms a word;
+    /// superrichIndex is the index of the tab that ProgramEditor searches.
     /// </summary>
     public class Search : Form
     {
